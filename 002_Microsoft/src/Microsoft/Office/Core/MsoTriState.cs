@@ -1,0 +1,19 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.InteropServices;
+using System.Runtime.InteropServices.Expando;
+
+namespace Microsoft.Office.Core
+{
+    /// <summary>
+    /// Office tri-state; true is -1, not 1, so pass msoTrue rather than a C# bool cast.
+    /// </summary>
+    [TypeIdentifier("2df8d04c-5bfa-101b-bde5-00aa0044de52", "Microsoft.Office.Core.MsoTriState")]
+    public enum MsoTriState
+    {
+        msoTrue = -1,
+        msoFalse = 0,
+        msoCTrue = 1,
+        msoTriStateToggle = -3,
+        msoTriStateMixed = -2
+    }
+}
