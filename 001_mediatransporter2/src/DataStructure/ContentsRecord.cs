@@ -51,17 +51,6 @@ namespace media_transporter2.DataStructure {
         WebCaptureFail,
     }
 
-    /// <summary>
-    /// Explicit values keep stored or sent numbers fixed when members are added.
-    /// </summary>
-    public enum NodeCompatibilityState {
-        Unknown = 0,
-        Ok = 1,
-        NotSupport = 2,
-        OldFirmware = 3,
-        TransferUnsupported = 4
-    }
-
     public enum ResizeMode {
         None,
         FitToScreen,

@@ -217,4 +217,45 @@ namespace media_transporter2.DataStructure
             return item.Id;
         }
     }
+
+    [DataContract]
+    public class Playlist
+    {
+        [DataMember]
+        public List<ContentsMap> Items;
+
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        public Playlist()
+        {
+            Items = new List<ContentsMap>();
+        }
+
+        public bool Add(int fileId)
+        {
+            Items.Add(new ContentsMap(fileId));
+            return true;
+        }
+        public bool Add(int fileId, int time)
+        {
+            Items.Add(new ContentsMap(fileId, time));
+            return true;
+        }
+
+        public bool Insert(int index, ContentsMap cm)
+        {
+            Items.Insert(index, cm);
+            return true;
+        }
+
+        public bool Remove(int index)
+        {
+            // Only an index at or past the end returns false.
+            if (Items.Count <= index)
+                return false;
+            Items.RemoveAt(index);
+            return true;
+        }
+    }
 }

@@ -285,6 +285,10 @@ namespace media_transporter2.GUI
 		NotificationReceiver _notifyReciever;
 		private System.Windows.Forms.Button monitorOnBtn;
 		private System.Windows.Forms.Button monitorOffBtn;
+		private System.Windows.Forms.Button removeDeviceBtn;
+		private System.Windows.Forms.Button addDeviceBtn;
+		private System.Windows.Forms.Button editTagBtn;
+		private System.Windows.Forms.Button exportBtn;
         private DataGridViewTextBoxColumn NodeName_Col;
         private DataGridViewTextBoxColumn MacAddr_Col;
         private DataGridViewTextBoxColumn HostName_Col;
@@ -366,6 +370,8 @@ namespace media_transporter2.GUI
 			// SetButtonsStatus below reads it.
 			IsTransfering = transfering;
 			ChangeFilter_Btn.Enabled = !transfering;
+			addDeviceBtn.Enabled = !transfering;
+			exportBtn.Enabled = !transfering && (myProject.NodeMgr.Nodes.Count != 0);
 			// Automatic transfer also needs at least one registered device.
 			autoTransferBtn.Enabled = !transfering && (myProject.NodeMgr.Nodes.Count != 0);
 			selectTransBtn.Enabled = !transfering;
@@ -718,14 +724,18 @@ namespace media_transporter2.GUI
 			switch (selectedCount)
 			{
 				case 0:
+					editTagBtn.Enabled = false;
 					Property_Btn.Enabled = false;
 					packages_Btn.Enabled = false;
+					removeDeviceBtn.Enabled = false;
 					selectTransBtn.Enabled = false;
 					checkStatBtn.Enabled = false;
 					monitorOnBtn.Enabled = false;
 					monitorOffBtn.Enabled = false;
 					break;
 				case 1:
+					editTagBtn.Enabled = true;
+					removeDeviceBtn.Enabled = true;
 					Property_Btn.Enabled = true;
 					// Package assignment needs at least one selected node that supports transfer.
 					// The monitor buttons need at least one node with CEC power control.
@@ -738,6 +748,8 @@ namespace media_transporter2.GUI
 				default:
 					// Properties edit one device at a time, so a multi-selection disables that
 					// button.
+					editTagBtn.Enabled = true;
+					removeDeviceBtn.Enabled = true;
 					Property_Btn.Enabled = false;
 					packages_Btn.Enabled = ((selectedCount - unsupportCount) != 0);
 					selectTransBtn.Enabled = true;
@@ -2109,6 +2121,10 @@ namespace media_transporter2.GUI
 			this.NodeList_Label = new System.Windows.Forms.Label();
 			this.panel1 = new System.Windows.Forms.Panel();
 			this.monitorOffBtn = new System.Windows.Forms.Button();
+			this.removeDeviceBtn = new System.Windows.Forms.Button();
+			this.addDeviceBtn = new System.Windows.Forms.Button();
+			this.editTagBtn = new System.Windows.Forms.Button();
+			this.exportBtn = new System.Windows.Forms.Button();
 			this.monitorOnBtn = new System.Windows.Forms.Button();
 			this.filterconditionTb = new System.Windows.Forms.Label();
 			this.ChangeFilter_Btn = new System.Windows.Forms.Button();
@@ -2210,12 +2226,44 @@ namespace media_transporter2.GUI
 			this.panel1.Controls.Add(this.filterconditionTb);
 			this.panel1.Controls.Add(this.ChangeFilter_Btn);
 			this.panel1.Controls.Add(this.Property_Btn);
+			this.panel1.Controls.Add(this.addDeviceBtn);
 			this.panel1.Controls.Add(this.Device_List);
 			this.panel1.Controls.Add(this.packages_Btn);
+			this.panel1.Controls.Add(this.removeDeviceBtn);
 			this.panel1.Controls.Add(this.NodeList_Label);
 			this.panel1.Controls.Add(this.checkStatBtn);
+			this.panel1.Controls.Add(this.exportBtn);
+			this.panel1.Controls.Add(this.editTagBtn);
 			this.panel1.Controls.Add(this.Search_Lb);
 			this.panel1.Name = "panel1";
+			// 
+			// removeDeviceBtn
+			// 
+			resources.ApplyResources(this.removeDeviceBtn, "removeDeviceBtn");
+			this.removeDeviceBtn.Name = "removeDeviceBtn";
+			this.removeDeviceBtn.UseVisualStyleBackColor = true;
+			this.removeDeviceBtn.Click += new System.EventHandler(this.removeDeviceBtn_Click);
+			// 
+			// addDeviceBtn
+			// 
+			resources.ApplyResources(this.addDeviceBtn, "addDeviceBtn");
+			this.addDeviceBtn.Name = "addDeviceBtn";
+			this.addDeviceBtn.UseVisualStyleBackColor = true;
+			this.addDeviceBtn.Click += new System.EventHandler(this.addDeviceBtn_Click);
+			// 
+			// editTagBtn
+			// 
+			resources.ApplyResources(this.editTagBtn, "editTagBtn");
+			this.editTagBtn.Name = "editTagBtn";
+			this.editTagBtn.UseVisualStyleBackColor = true;
+			this.editTagBtn.Click += new System.EventHandler(this.editTagBtn_Click);
+			// 
+			// exportBtn
+			// 
+			resources.ApplyResources(this.exportBtn, "exportBtn");
+			this.exportBtn.Name = "exportBtn";
+			this.exportBtn.UseVisualStyleBackColor = true;
+			this.exportBtn.Click += new System.EventHandler(this.exportBtn_Click);
 			// 
 			// monitorOffBtn
 			// 
