@@ -112,25 +112,23 @@ namespace MvdsRpc
             | NodeInfoRecordFlags.Address | NodeInfoRecordFlags.Firmware;
         private readonly List<Entry> entries = new List<Entry>();
         private Timer service;
-        private int intervalMs;
 
         public NodeInfoCollection()
         {
         }
 
         /// <summary>
-        /// Every interval, forgets the players not heard from for three intervals; for those a
+        /// Every interval, forgets the players not heard from for three packet rounds; for those a
         /// caller holds, the play state becomes unknown instead.
         /// </summary>
         public void StartBackgroundService(int intervalMs)
         {
-            this.intervalMs = intervalMs;
             service = new Timer(state => Expire(), null, intervalMs, intervalMs);
         }
 
         private void Expire()
         {
-            DateTime limit = DateTime.Now.AddMilliseconds(-3 * intervalMs);
+            DateTime limit = DateTime.Now.AddMilliseconds(-3 * InformationPacketListener.IntervalMs);
             lock (entries)
             {
                 foreach (Entry entry in entries.Where(e => e.Held && e.LastHeard < limit))

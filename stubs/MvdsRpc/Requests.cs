@@ -505,19 +505,17 @@ namespace MvdsRpc.SxRpc
                     int count;
                     while ((count = input.Read(buffer, 0, buffer.Length)) > 0)
                     {
+                        output.Write(buffer, 0, count);
+                        sent += count;
+                        // Under a bandwidth limit the block is due when the limit allows it.
+                        long due = BandWidthLimitBytesPerSecond > 0 ? sent * 1000 / BandWidthLimitBytesPerSecond : 0;
+                        while (!job.IsCancelPending && clock.ElapsedMilliseconds < due)
+                        {
+                            Thread.Sleep((int)Math.Min(50, due - clock.ElapsedMilliseconds));
+                        }
                         if (job.IsCancelPending)
                         {
                             return SxRpcResultCode.Cancelled;
-                        }
-                        output.Write(buffer, 0, count);
-                        sent += count;
-                        if (BandWidthLimitBytesPerSecond > 0)
-                        {
-                            long due = sent * 1000 / BandWidthLimitBytesPerSecond - clock.ElapsedMilliseconds;
-                            if (due > 0)
-                            {
-                                Thread.Sleep((int)due);
-                            }
                         }
                         var handler = OnTransferProgressUpdate;
                         if (handler != null)
