@@ -363,6 +363,9 @@ namespace media_transporter2.GUI
         {
             // With an empty history the heading, frame and list are all hidden.
             System.Collections.Specialized.StringCollection history = Settings.Default.ProjectHistory;
+            // Assigned back so that Save keeps what SaveHistory and DeleteHistory changed in place
+            // (Mono saves a collection setting only when it has been assigned).
+            Settings.Default.ProjectHistory = history;
             
             // 履歴が0件なら表示しない
             if (history.Count <= 0)

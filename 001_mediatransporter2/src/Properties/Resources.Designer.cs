@@ -1203,6 +1203,12 @@ namespace media_transporter2.Properties {
             }
         }
         
+        internal static string Node_Property_Tags {
+            get {
+                return ResourceManager.GetString("Node_Property_Tags", resourceCulture);
+            }
+        }
+        
         internal static string Node_Property_Transfered {
             get {
                 return ResourceManager.GetString("Node_Property_Transfered", resourceCulture);
