@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
-using media_transporter2.CommonData;
 using media_transporter2.DataStructure;
 using media_transporter2.GUI;
 using media_transporter2.Properties;

@@ -113,13 +113,12 @@ namespace media_transporter2.DataStructure
         {
             get
             {
-                // EncodeFail and WebCaptureFail count both as needing encoding and as error
-                // states, so a failed item stays in the encode set.
+                // WebCaptureFail counts both as needing encoding and as an error state, so a
+                // failed capture stays in the encode set.
                 switch (state)
                 {
                     case EncodeState.None:
-                    case EncodeState.Queued:
-                    case EncodeState.EncodeFail:
+                    case EncodeState.SourceUpdated:
                     case EncodeState.WebCaptureFail:
                         return true;
                     default:
@@ -137,15 +136,20 @@ namespace media_transporter2.DataStructure
             {
                 switch (state)
                 {
-                    case EncodeState.WrongParameter:
-                    case EncodeState.FileCopyFail:
-                    case EncodeState.FileIsMissing:
-                    case EncodeState.CouldNotAccessFile:
-                    case EncodeState.EncodeFail:
-                    case EncodeState.WaitingForOpening:
-                    case EncodeState.WaitingForCaptureCompletion:
+                    case EncodeState.Failed:
+                    case EncodeState.VideoNotSupport:
+                    case EncodeState.VideoFpsOver:
+                    case EncodeState.AudioNsSampleRate:
+                    case EncodeState.AudioNsSampleBits:
+                    case EncodeState.AudioNsChannels:
+                    case EncodeState.DRMError:
+                    case EncodeState.Timeout:
+                    case EncodeState.FileSizeOver:
+                    case EncodeState.SourceFileLost:
+                    case EncodeState.DiskFull:
+                    case EncodeState.AccessError:
+                    case EncodeState.NotSupport:
                     case EncodeState.WebCaptureFail:
-                    case EncodeState.FileCorrupted:
                         return true;
                     default:
                         return false;

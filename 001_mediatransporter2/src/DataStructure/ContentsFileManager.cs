@@ -7,7 +7,6 @@ using SourceMedia = media_transporter2.SourceMedia;
 using System.Runtime.Serialization;
 using System.Drawing;
 using media_transporter2.SourceMedia;
-using media_transporter2.Modules;
 
 namespace media_transporter2.DataStructure
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using media_transporter2.Converter.ConvertJob;
-using media_transporter2.Converter.CommonType;
 using System.Reflection;
 
 namespace media_transporter2.DataStructure
@@ -120,7 +119,7 @@ namespace media_transporter2.DataStructure
 
             foreach (Schedule schedule in pkg.Schedules)
             {
-                TimeTable tt = project.TimetableMgr.Load(schedule.TimetableId);
+                Timetable tt = project.TimetableMgr.Load(schedule.TimetableId);
 
                 foreach (Timeline timeline in tt.Timelines)
                 {

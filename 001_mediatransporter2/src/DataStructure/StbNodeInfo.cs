@@ -1,6 +1,9 @@
 using System;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using media_transporter2.Properties;
 using MvdsRpc;
 
 namespace media_transporter2.DataStructure
@@ -397,7 +400,7 @@ namespace media_transporter2.DataStructure
         public static bool IsValidAliasName(string newAlias)
         {
             // A null alias throws here rather than returning false.
-            if (newAlias.Length > 64)
+            if (newAlias.Length > MaxAliasNameLength)
             {
                 return false;
             }
@@ -415,6 +418,37 @@ namespace media_transporter2.DataStructure
             return true;
         }
 
+        const int MaxAliasNameLength = 64;
+
+        //! Check the new alias of this node: a valid alias that no other node of the manager uses.
+        /*!
+         * \param newName New alias.
+         * \param nodeMgr The manager holding the other nodes.
+         * \return true if the new alias can be used; otherwise the reason is shown and false is returned.
+         */
+        public bool NodeNameValidate(string newName, NodeManager nodeMgr)
+        {
+            if (newName.Length > MaxAliasNameLength)
+            {
+                MessageBox.Show(string.Format(Resources.Node_Name_Limit_Format, MaxAliasNameLength), Resources.MsgBox_Title_Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+
+            if (!IsValidAliasName(newName))
+            {
+                return false;
+            }
+
+            // An empty alias shows the host name instead, so several nodes may have none.
+            if (newName.Length > 0 && nodeMgr.Nodes.Any(node => node != this && node.Alias == newName))
+            {
+                MessageBox.Show(Resources.Node_Name_Duplication, Resources.MsgBox_Title_Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+
+            return true;
+        }
+
         [IgnoreDataMember]
         public bool IsTransferTarget
         {
@@ -423,11 +457,15 @@ namespace media_transporter2.DataStructure
                 switch (this.TransferState)
                 {
                     case StbTransferState.WaitForTransfer:
-                    case StbTransferState.Progress:
-                    case StbTransferState.Cancel:
-                    case StbTransferState.Waiting:
-                    case StbTransferState.PowerControlProcess:
-                    case StbTransferState.VerifyMode:
+                    case StbTransferState.CheckStatus:
+                    case StbTransferState.CheckStatusForTransfer:
+                    case StbTransferState.PrepareFiles:
+                    case StbTransferState.WaitForEncode:
+                    case StbTransferState.TransferInProgress:
+                    case StbTransferState.RetryQueued:
+                    case StbTransferState.SyncTime:
+                    case StbTransferState.WaitForSync:
+                    case StbTransferState.ControlMonitor:
                         return true;
                     default:
                         return false;

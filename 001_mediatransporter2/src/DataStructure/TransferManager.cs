@@ -144,17 +144,17 @@ namespace media_transporter2.DataStructure
                 return false;
             }
 
-            // Packages still encoding or failed are skipped without counting. Any status not
+            // Incomplete packages and packages with errors are skipped without counting; one still
+            // waiting for conversion goes on, and WaitEncodeJob waits for it. Any status not
             // listed here throws.
             switch (targetPkg.Status)
             {
-                case ContentRecordStatus.NotEncode:
-                case ContentRecordStatus.Encoding:
-                case ContentRecordStatus.EncodeError:
+                case ContentRecordStatus.NotComplete:
+                case ContentRecordStatus.HasError:
                     return false;
 
-                case ContentRecordStatus.Encoded:
-                case ContentRecordStatus.Converted:
+                case ContentRecordStatus.WaitTranscode:
+                case ContentRecordStatus.Ready:
                     break;
 
                 default:

@@ -9,7 +9,6 @@ using System.Xml;
 using System.IO;
 using media_transporter2.Properties;
 using media_transporter2.DataStructure;
-using RPC_Test0WSF.GUI;
 
 namespace media_transporter2.GUI
 {

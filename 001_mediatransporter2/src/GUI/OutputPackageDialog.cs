@@ -1,7 +1,5 @@
 using media_transporter2.Converter;
 using media_transporter2.DataStructure;
-using media_transporter2.DBManipulator;
-using media_transporter2.Utils;
 using System;
 using Microsoft.Win32;
 using D = System.Drawing;

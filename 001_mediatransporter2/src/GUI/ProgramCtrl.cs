@@ -7,7 +7,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
 using media_transporter2.DataStructure;
-using media_transporter2.GUI.Utilities;
 using media_transporter2.GUI.ProgramPage.Items;
 using media_transporter2.SourceMedia;
 using media_transporter2.Utilities;

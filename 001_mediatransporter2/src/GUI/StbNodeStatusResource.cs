@@ -12,7 +12,7 @@ namespace media_transporter2.GUI
         /// </summary>
         public static String GetString(StbNodeStatus status, StbTransferState state)
         {
-            if (state == DataStructure.StbTransferState.Inactive)
+            if (state == DataStructure.StbTransferState.Idle)
             {
                 // Every status value needs an entry here; an unmapped value throws
                 // NotImplementedException rather than showing empty text, so adding an enum member
@@ -55,7 +55,7 @@ namespace media_transporter2.GUI
             }
             else
             {
-                // Inactive never reaches this switch, so it has no case here.
+                // Idle never reaches this switch, so it has no case here.
                 switch (state)
                 {
                     case DataStructure.StbTransferState.Canceled:

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Media.Imaging;
-using decoder;
 using System.IO;
 
 namespace media_transporter2.GUI

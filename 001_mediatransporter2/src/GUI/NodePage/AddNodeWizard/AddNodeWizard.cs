@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using media_transporter2.Extension;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using media_transporter2.DataStructure;
