@@ -65,8 +65,9 @@ namespace media_transporter2
             SetUiCultureOverride();
 
 			//check operating system
+			// Elsewhere than on Windows, the Mono runtime stands in for Windows.
 			OperatingSystem osInfo = System.Environment.OSVersion;
-			if (osInfo.Platform != PlatformID.Win32NT || osInfo.Version.Major < 6)
+			if (osInfo.Platform == PlatformID.Win32NT ? osInfo.Version.Major < 6 : Type.GetType("Mono.Runtime") == null)
 			{	
                 SystemLog.WriteLog("Unsupported OS version. (" + osInfo.ToString() + ")");
                 MessageBox.Show(Resources.InvalidOSVersion, Resources.MsgBox_Title_Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
