@@ -216,7 +216,7 @@ namespace media_transporter2.Converter.ConvertJob
             if(exePath == null)
                 return false;
 
-            _encodeProcess.StartInfo.FileName = AddDoubleQuote(exePath);
+            _encodeProcess.StartInfo.FileName = exePath;
 
             string arg = Get_ProcessArg();
 

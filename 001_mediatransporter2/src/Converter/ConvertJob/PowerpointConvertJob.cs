@@ -82,7 +82,7 @@ namespace media_transporter2.Converter.ConvertJob
         {
             ProcessStartInfo info = new ProcessStartInfo();
 
-            info.FileName = AddDoubleQuote(GetConvertSDK());
+            info.FileName = GetConvertSDK();
             // Passes source, intermediate video path, output height and the picture default play
             // time.
             info.Arguments = string.Format(

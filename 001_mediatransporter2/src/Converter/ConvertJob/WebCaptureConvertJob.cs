@@ -98,7 +98,7 @@ namespace media_transporter2.Converter.ConvertJob
         {
             ProcessStartInfo info = new ProcessStartInfo();
 
-            info.FileName = AddDoubleQuote(GetCapretureSDK());
+            info.FileName = GetCapretureSDK();
             // Passes the address, image path, width:height size and the configured transfer
             // timeout.
             info.Arguments = string.Format(
