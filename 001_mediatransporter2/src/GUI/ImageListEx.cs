@@ -61,8 +61,8 @@ namespace media_transporter2.GUI
         {
             List<LayerLayoutData> dataList = new List<LayerLayoutData>();
 
-            // Files come back in the order Directory.GetFiles returns them, which is not
-            // guaranteed to be sorted, so the list order may differ between machines.
+            // Files come in name order, as NTFS lists them: Dialog_CreateProgram takes entries
+            // 2k and 2k+1 as the landscape and portrait layouts of one resolution.
             foreach (string fileName in GetDataFiles())
             {
                 // ファイル名からレイアウト情報を割り出す
@@ -86,7 +86,7 @@ namespace media_transporter2.GUI
 
             // 指定したディレクトリ内のファイルを返します。
             IEnumerable<string> ite_StrList = Directory.GetFiles(directoryPath);
-            return ite_StrList.ToList();
+            return ite_StrList.OrderBy(name => name, StringComparer.OrdinalIgnoreCase).ToList();
         }
         #endregion
 
