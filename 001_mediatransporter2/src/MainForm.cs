@@ -210,6 +210,8 @@ namespace media_transporter2
 			// -------------------------------------------------------------
 			if (nodeCtrl != null)
 			{
+				// Frees the notification port for the new screen's receiver.
+				nodeCtrl.BeforeDispose();
 				nodeCtrl.Dispose();
 				nodeCtrl = null;
 			}

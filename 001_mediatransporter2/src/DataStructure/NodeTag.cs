@@ -13,6 +13,10 @@ namespace media_transporter2.DataStructure
         [DataMember]
         public string Name { get; set; }
 
+        //! Id of the companion program's device group this tag stands for (0: a tag made here).
+        [DataMember]
+        public int GroupID { get; set; }
+
         //! Maximum length of a tag name.
         public static int MaxTagNameLength
         {
