@@ -558,5 +558,14 @@ namespace media_transporter2.Properties {
                 return ((string)(this["ProgramFile_LayerContents"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("50100")]
+        public int NotificationPort {
+            get {
+                return ((int)(this["NotificationPort"]));
+            }
+        }
     }
 }
