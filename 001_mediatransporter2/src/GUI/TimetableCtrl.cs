@@ -408,7 +408,7 @@ namespace media_transporter2.GUI
          else
          {//削除失敗
             var cds = new DeleteFailureDialog(_project);
-            cds.SetDialogLayout(_current);
+            cds.SetDialogLayout(tt);
             cds.ShowDialog();
             return false;
          }
