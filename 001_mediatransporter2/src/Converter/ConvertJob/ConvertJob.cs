@@ -4,7 +4,6 @@ using System.IO;
 using System.Text.RegularExpressions;
 using System.Threading;
 using media_transporter2.DataStructure;
-using media_transporter2.Forms;
 using media_transporter2.Properties;
 using ContentsFile = media_transporter2.DataStructure.ContentsFile;
 using SourceFile = media_transporter2.DataStructure.SourceFile;

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using media_transporter2.DataStructure;
-using media_transporter2.Forms;
 using media_transporter2.Properties;
 
 namespace media_transporter2.Converter.ConvertJob

@@ -1,5 +1,4 @@
 using media_transporter2.DataStructure;
-using media_transporter2.Forms;
 using media_transporter2.Properties;
 
 namespace media_transporter2.Converter.ConvertJob

@@ -1,6 +1,5 @@
 using System.IO;
 using media_transporter2.DataStructure;
-using media_transporter2.Forms;
 using media_transporter2.Properties;
 
 namespace media_transporter2.Converter.ConvertJob

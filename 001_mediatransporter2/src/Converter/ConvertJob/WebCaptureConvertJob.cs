@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using media_transporter2.DataStructure;
-using media_transporter2.Forms;
 using media_transporter2.Properties;
 using SourceFile=media_transporter2.DataStructure.SourceFile;
 using ContentsFile=media_transporter2.DataStructure.ContentsFile;

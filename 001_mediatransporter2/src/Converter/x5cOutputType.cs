@@ -1,4 +1,4 @@
-namespace media_transporter2.Forms
+namespace media_transporter2.Converter
 {
     /// <summary>
     /// Output format of the encoder, passed to it as -o&lt;n&gt;; the file check of Dialog_Regist
