@@ -141,6 +141,9 @@ namespace MvdsRpc
                 }
                 else if (NeedsLogin && !player.Accepts(Node.AuthPassword))
                 {
+                    // The player refuses the password: the login is gone, so the next operation
+                    // asks for it again.
+                    Node.AuthStatus = AuthStatus.Unknown;
                     code = SxRpcResultCode.Unauthorized;
                 }
                 else

@@ -46,8 +46,8 @@ namespace media_transporter2.GUI
             // 
             this.Message_Label.Location = new System.Drawing.Point(12, 12);
             this.Message_Label.Name = "Message_Label";
-            this.Message_Label.Size = new System.Drawing.Size(340, 60);
-            this.Message_Label.Text = "The package assigned to each selected device is transferred to it now.\r\nThe files on the device that the package does not use may be deleted.";
+            this.Message_Label.Size = new System.Drawing.Size(396, 60);
+            this.Message_Label.Text = "Transfer the package assigned to each selected device now?\r\nFiles on a device that its package does not use may be deleted.";
             // 
             // Skip_Chk
             // 
@@ -59,7 +59,7 @@ namespace media_transporter2.GUI
             // OK_Btn
             // 
             this.OK_Btn.DialogResult = System.Windows.Forms.DialogResult.OK;
-            this.OK_Btn.Location = new System.Drawing.Point(196, 112);
+            this.OK_Btn.Location = new System.Drawing.Point(252, 112);
             this.OK_Btn.Name = "OK_Btn";
             this.OK_Btn.Size = new System.Drawing.Size(75, 25);
             this.OK_Btn.UseVisualStyleBackColor = true;
@@ -68,7 +68,7 @@ namespace media_transporter2.GUI
             // Cancel_Btn
             // 
             this.Cancel_Btn.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.Cancel_Btn.Location = new System.Drawing.Point(277, 112);
+            this.Cancel_Btn.Location = new System.Drawing.Point(333, 112);
             this.Cancel_Btn.Name = "Cancel_Btn";
             this.Cancel_Btn.Size = new System.Drawing.Size(75, 25);
             this.Cancel_Btn.UseVisualStyleBackColor = true;
@@ -77,7 +77,7 @@ namespace media_transporter2.GUI
             // 
             this.AcceptButton = this.OK_Btn;
             this.CancelButton = this.Cancel_Btn;
-            this.ClientSize = new System.Drawing.Size(364, 149);
+            this.ClientSize = new System.Drawing.Size(420, 149);
             this.Controls.Add(this.Message_Label);
             this.Controls.Add(this.Skip_Chk);
             this.Controls.Add(this.OK_Btn);

@@ -37,8 +37,8 @@ namespace media_transporter2.GUI
 
 	/// <summary>
 	/// プログレスバーのセル。
-	/// The bar is drawn only while the cell's Tag is true (the row is a transfer target); otherwise
-	/// the cell is drawn as text.
+	/// The bar is drawn as the content of the cell while its Tag is true (the row is a transfer
+	/// target); otherwise the cell is drawn as text.
 	/// </summary>
 	public class DataGridViewProgressBarCell : DataGridViewTextBoxCell
 	{
@@ -58,7 +58,8 @@ namespace media_transporter2.GUI
 			DataGridViewCellStyle cellStyle, DataGridViewAdvancedBorderStyle advancedBorderStyle, DataGridViewPaintParts paintParts)
 		{
 			var column = OwningColumn as DataGridViewProgressBarColumn;
-			if (column == null || !(value is int) || !(Tag is bool) || !(bool)Tag)
+			if (column == null || !(value is int) || !(Tag is bool) || !(bool)Tag
+				|| (paintParts & DataGridViewPaintParts.ContentForeground) == 0)
 			{
 				base.Paint(graphics, clipBounds, cellBounds, rowIndex, cellState, value, formattedValue, errorText, cellStyle, advancedBorderStyle, paintParts);
 				return;
@@ -88,7 +89,7 @@ namespace media_transporter2.GUI
 			}
 			graphics.DrawRectangle(SystemPens.ControlDark, frame);
 
-			if ((paintParts & DataGridViewPaintParts.ContentForeground) != 0 && formattedValue != null)
+			if (formattedValue != null)
 			{
 				TextRenderer.DrawText(graphics, formattedValue.ToString(), cellStyle.Font, frame, Color.Black,
 					TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine);

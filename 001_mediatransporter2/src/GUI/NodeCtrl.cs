@@ -1045,6 +1045,8 @@ namespace media_transporter2.GUI
 
                                         this.UpdateTagList();
                                         this.UpdateNodeFilter();
+                                        this.SetButtonState(false);
+                                        this.SetStatusMessage_DeviceCount();
                                     }));
                         }));
             }
@@ -1065,6 +1067,9 @@ namespace media_transporter2.GUI
 
                 this.UpdateTagList();
                 this.UpdateNodeFilter();
+                // The device count decides the automatic transfer and CSV buttons and the status line.
+                this.SetButtonState(false);
+                this.SetStatusMessage_DeviceCount();
             }
 		}
 		#endregion
@@ -1514,7 +1519,10 @@ namespace media_transporter2.GUI
 		{
 			var margin = 3;
 
-			e.PaintBackground(e.CellBounds, Device_List.Rows[e.RowIndex].Selected);
+			// The parts PaintBackground(bounds, selected) paints; Mono's PaintBackground leaves out
+			// the selection background, and the selected row's text would be drawn white on white.
+			e.Paint(e.CellBounds, DataGridViewPaintParts.Background | DataGridViewPaintParts.Border |
+				(Device_List.Rows[e.RowIndex].Selected ? DataGridViewPaintParts.SelectionBackground : DataGridViewPaintParts.None));
 			PointF point = e.CellBounds.Location;
 
 			if (icon != null)
@@ -1931,9 +1939,10 @@ namespace media_transporter2.GUI
 
 		private void Device_List_CellValidating(object sender, DataGridViewCellValidatingEventArgs e)
 		{
-			// Only a changed cell is checked. The name column is the only editable one, so
-			// FormattedValue is the new name.
-			if (e.RowIndex == Device_List.NewRowIndex || !Device_List.IsCurrentCellDirty)
+			// Only an edited cell is checked. The name column is the only editable one, so
+			// FormattedValue is the new name. (Mono never marks the edited cell dirty, so the edit
+			// mode is tested; an unchanged name passes the check.)
+			if (e.RowIndex == Device_List.NewRowIndex || !Device_List.IsCurrentCellInEditMode)
 			{
 				return;
 			}
@@ -1942,7 +1951,9 @@ namespace media_transporter2.GUI
 			var newName = e.FormattedValue as string;
 			if(!view.Node.NodeNameValidate(newName, myNodeMgr))
 			{
-				// An invalid name is discarded and the old one restored.
+				// An invalid name is discarded and the old one restored. (Mono commits the typed
+				// name after CancelEdit unless the validation is cancelled too.)
+				e.Cancel = true;
 				Device_List.CancelEdit();
 				return;
 			}

@@ -177,10 +177,16 @@ namespace media_transporter2.GUI
             }
             else
             {
-                displayHost = new NodeDisplay(Resources.Node_Property_HostName, _node.HostName);
+                // A device known only by its MAC address (companion device list) has no host name
+                // until one is entered; an empty row leaves it so.
+                displayHost = new NodeDisplay(Resources.Node_Property_HostName, _node.HostName ?? string.Empty);
                 displayHost.SetUpdater(
                     (item, value) =>
                     {
+                        if (value.Length == 0)
+                        {
+                            return;
+                        }
                         _node.HostName = value;
                         this.Text = _node.HostName;
                     });

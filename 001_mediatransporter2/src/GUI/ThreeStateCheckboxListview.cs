@@ -50,6 +50,41 @@ namespace media_transporter2.GUI
             // リストビューにイメージリストを登録
             //  -- State image list is something that will specify the state of a list item.
             this.StateImageList = checkboxImageList;
+
+            // The items draw their check box themselves: Mono draws a state image only in a
+            // CheckBoxes list, and then by Checked rather than by StateImageIndex.
+            this.OwnerDraw = true;
+        }
+
+        /// <summary>
+        /// Draws the check box of the item's state at its left, then its text.
+        /// </summary>
+        protected override void OnDrawItem(DrawListViewItemEventArgs e)
+        {
+            var box = checkboxImageList.ImageSize;
+            var bounds = e.Bounds;
+            e.DrawBackground();
+            if (e.Item.StateImageIndex >= 0 && e.Item.StateImageIndex < checkboxImageList.Images.Count)
+            {
+                checkboxImageList.Draw(e.Graphics, bounds.X, bounds.Y + (bounds.Height - box.Height) / 2, e.Item.StateImageIndex);
+            }
+
+            // The item is laid out for its text alone, so the text after the check box may run
+            // past the item's bounds.
+            var text = new Rectangle(bounds.X + box.Width + 2, bounds.Y, TextRenderer.MeasureText(e.Item.Text, Font).Width, bounds.Height);
+            e.Graphics.SetClip(ClientRectangle);
+            var color = ForeColor;
+            var back = BackColor;
+            if (e.Item.Selected)
+            {
+                back = SystemColors.Highlight;
+                color = SystemColors.HighlightText;
+            }
+            using (var brush = new SolidBrush(back))
+            {
+                e.Graphics.FillRectangle(brush, text);
+            }
+            TextRenderer.DrawText(e.Graphics, e.Item.Text, Font, text, color, TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine);
         }
 
         /// <summary>
@@ -61,12 +96,12 @@ namespace media_transporter2.GUI
             ListViewItem lvi = this.HitTest(e.Location).Item;
             if (lvi != null)
             {
-                // A click counts as a checkbox hit only at or left of the item's Position, where
-                // the state image is drawn.
-                if ((e.X - lvi.Position.X) <= 0)
+                // A click counts as a checkbox hit only on the check box drawn at the item's left.
+                if (e.X < lvi.Bounds.X + checkboxImageList.ImageSize.Width)
                 {
                     // チェックボックス上での Click です
                     this.CheckStateChange(lvi);
+                    OnItemChecked(new ItemCheckedEventArgs(lvi));
                 }
             }
 
@@ -84,6 +119,7 @@ namespace media_transporter2.GUI
             if ((e.KeyChar == ' ') && (this.SelectedItems.Count == 1))
             {
                 this.CheckStateChange(this.SelectedItems[0]);
+                OnItemChecked(new ItemCheckedEventArgs(this.SelectedItems[0]));
             }
             base.OnKeyPress(e);
         }
