@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Serialization;
 
 namespace media_transporter2.DataStructure
@@ -20,13 +21,27 @@ namespace media_transporter2.DataStructure
     [XmlRoot("Devices")]
     public class DevicesXml
     {
+        // The lists are read as arrays: XmlSerializer makes an empty List for a missing element,
+        // but leaves a missing array null.
         [XmlArray("DeviceList")]
         [XmlArrayItem("Device")]
-        public List<DeviceTag> DeviceList { get; set; }
+        public DeviceTag[] Devices { get; set; }
 
         [XmlArray("GroupList")]
         [XmlArrayItem("Group")]
-        public List<DeviceGroupTag> GroupList { get; set; }
+        public DeviceGroupTag[] Groups { get; set; }
+
+        [XmlIgnore]
+        public List<DeviceTag> DeviceList
+        {
+            get { return Devices == null ? null : Devices.ToList(); }
+        }
+
+        [XmlIgnore]
+        public List<DeviceGroupTag> GroupList
+        {
+            get { return Groups == null ? null : Groups.ToList(); }
+        }
     }
 
     /// <summary>

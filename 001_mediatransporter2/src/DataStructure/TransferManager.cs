@@ -753,6 +753,8 @@ namespace media_transporter2.DataStructure
             var request = (job as SxRpcJob)?.Request;
             if (request?.ResultCode == SxRpcResultCode.Unauthorized)
             {
+                // The device log of a failed session needs the failed job, as in Scheduler_OnFailedJob.
+                this.DeviceLogSetFailedJobInfo(node.MacAddr, job, new DeviceLogResultCode(SxRpcResultCode.Unauthorized));
                 ReportTransferSessionEnd(node, StbTransferState.ErrAuthFail);
             }
             else

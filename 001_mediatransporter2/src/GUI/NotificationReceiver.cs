@@ -39,16 +39,22 @@ namespace media_transporter2.GUI
                 return;
             }
 
+            var socket = new UdpClient(AddressFamily.InterNetwork);
             try
             {
-                _client = new UdpClient(new IPEndPoint(IPAddress.Loopback, Settings.Default.NotificationPort));
+                // The port is not shared, so no other program takes the notifications meant for
+                // this one.
+                socket.ExclusiveAddressUse = true;
+                socket.Client.Bind(new IPEndPoint(IPAddress.Loopback, Settings.Default.NotificationPort));
             }
             catch (SocketException ex)
             {
                 // The port is taken: the screen works on without device list notifications.
+                socket.Close();
                 SystemLog.WriteLog("Notification receiver could not listen.", ex);
                 return;
             }
+            _client = socket;
 
             var client = _client;
             var thread = new Thread(() => Receive(client));
