@@ -70,8 +70,8 @@ namespace media_transporter2.GUI
             SetValue(Sessions_Num, config.MaxTransferSessions);
             BandwidthLimit_Chk.Checked = config.BandwidthLimitEnable;
             SetValue(Bandwidth_Num, config.BandwidthLimitKiloBytesPerSec);
-            TextColor_Btn.BackColor = config.TextScrollTextColor;
-            BGColor_Btn.BackColor = config.TextScrollBGColor;
+            ShowColor(TextColor_Btn, config.TextScrollTextColor);
+            ShowColor(BGColor_Btn, config.TextScrollBGColor);
             AutoRefresh_Chk.Checked = config.AutoRefreshNodeStatus;
         }
 
@@ -131,9 +131,18 @@ namespace media_transporter2.GUI
                 dialog.Color = button.BackColor;
                 if (dialog.ShowDialog() == DialogResult.OK)
                 {
-                    button.BackColor = dialog.Color;
+                    ShowColor(button, dialog.Color);
                 }
             }
+        }
+
+        /// <summary>
+        /// The button shows the colour, its text kept readable on it.
+        /// </summary>
+        private static void ShowColor(Button button, Color color)
+        {
+            button.BackColor = color;
+            button.ForeColor = (color.GetBrightness() < 0.5f) ? Color.White : Color.Black;
         }
 
         private NumericUpDown AddNumber(string label, decimal minimum, decimal maximum)
