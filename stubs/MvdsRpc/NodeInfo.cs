@@ -105,11 +105,6 @@ namespace MvdsRpc
         {
             return Major != other.Major ? Major.CompareTo(other.Major) : Minor.CompareTo(other.Minor);
         }
-
-        public override string ToString()
-        {
-            return Major + "." + Minor;
-        }
     }
 
     public class RoutingInformation
