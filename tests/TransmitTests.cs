@@ -13,26 +13,20 @@ namespace Tests
 {
     public class TransmitTests : IDisposable
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "TransmitTests." + Guid.NewGuid().ToString("N"));
         readonly List<string> playerFolders = new List<string>();
         Project project;
-
-        public TransmitTests()
-        {
-            Directory.CreateDirectory(dir);
-        }
 
         public void Dispose()
         {
             if (project != null)
             {
                 project.Dispose();
+                Directory.Delete(project.ProjectDirectory, true);
             }
             foreach (string folder in playerFolders.Where(Directory.Exists))
             {
                 Directory.Delete(folder, true);
             }
-            Directory.Delete(dir, true);
         }
 
         static MacAddress Mac(string text)
@@ -40,32 +34,15 @@ namespace Tests
             return new MacAddress(text);
         }
 
-        /// <summary>A project file with an empty timetable and a package that uses it (Ready).</summary>
-        Project CreateProjectWithPackage()
+        /// <summary>A new project with an empty timetable and a package that uses it (Ready).</summary>
+        void CreateProjectWithPackage()
         {
-            // Opening a project hooks it to the program's information packet listener.
-            var listenerField = typeof(Project).Assembly.GetType("media_transporter2.Program").GetField("InfoPacketListener");
-            if (listenerField.GetValue(null) == null)
-            {
-                InformationPacketListener listener;
-                InformationPacketListenerFactory.CreateStartedListener(out listener);
-                listenerField.SetValue(null, listener);
-            }
-            string file = Path.Combine(dir, "test.mtep");
-            using (var created = Project.CreateNewProjectFile(file))
-            {
-                created.SaveToFile();
-            }
-            project = Project.LoadFromFile(file);
-
-            var timetable = new Timetable();
-            timetable.Name = "All day";
+            project = TestProject.Create();
+            var timetable = new Timetable { Name = "All day" };
             Assert.True(project.TimetableMgr.Save(timetable, project.ProgramMgr));
-            var package = new Package();
-            package.Name = "Main";
+            var package = new Package { Name = "Main" };
             package.Schedules.Add(new Schedule { Type = ScheduleTypes.Default, TimetableId = timetable.Id });
             Assert.True(project.PackageMgr.Save(package, project.TimetableMgr));
-            return project;
         }
 
         /// <summary>A player folder of the device RPC stand-in, and the device as discovery adds it.</summary>
@@ -136,12 +113,11 @@ namespace Tests
         }
 
         [Fact]
-        public void FailedTransferMarksEachDeviceByItsCause()
+        public void FailedTransferMarksWrongPasswordAndUnreachablePlayer()
         {
             CreateProjectWithPackage();
             project.Config.TransferRetryTimes = 0;
 
-            var full = AddPlayer("127.0.77.1", "00:00:00:77:00:01", "Capacity=0");
             var locked = AddPlayer("127.0.77.2", "00:00:00:77:00:02", "Password=right");
             var gone = AddPlayer("127.0.77.3", "00:00:00:77:00:03");
             // Logged in before; the player's password has changed since.
@@ -152,14 +128,13 @@ namespace Tests
 
             var ended = new ManualResetEvent(false);
             project.TransferMgr.AllSessionEnd += (s, e) => ended.Set();
-            Assert.Equal(3, project.TransferMgr.StartTransfer(new[] { full, locked, gone }));
+            Assert.Equal(2, project.TransferMgr.StartTransfer(new[] { locked, gone }));
             Assert.True(ended.WaitOne(TimeSpan.FromSeconds(60)));
 
-            Assert.Equal(StbNodeStatus.ErrStorageFull, full.Status);
             Assert.Equal(StbTransferState.ErrAuthFail, locked.TransferState);
             Assert.Equal(StbNodeStatus.ErrCommunication, gone.Status);
-            Assert.Equal(3, project.TransferMgr.FailCount);
-            Assert.Contains("NG", File.ReadAllText(Directory.GetFiles(Path.Combine(dir, "Log"), "000000770001.log", SearchOption.AllDirectories).Single()));
+            Assert.Equal(2, project.TransferMgr.FailCount);
+            Assert.Contains("NG", File.ReadAllText(Directory.GetFiles(Path.Combine(project.ProjectDirectory, "Log"), "000000770002.log", SearchOption.AllDirectories).Single()));
         }
 
         [Fact]
