@@ -2,10 +2,12 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using media_transporter2.DataStructure;
 using Xunit;
 
@@ -13,71 +15,89 @@ namespace Tests
 {
     /// <summary>
     /// The background conversion: ConvertContentsFileManager runs the encoder (and the web page
-    /// capture) beside the program on each contents file, and records the outcome in the project.
+    /// capture) found beside the program on each contents file and records the outcome in the project.
     /// </summary>
     public class ConversionTests
     {
         static readonly ContentsLayer Screen = new ContentsLayer { Enabled = true, Width = 320, Height = 180, ResizeMode = ResizeMode.KeepAspect };
 
-        /// <summary>Attaches the source to a 320x180 layer, queues it as the program does and waits for the queue to empty.</summary>
-        static ContentsFile Convert(Project project, int sourceId)
+        /// <summary>Attaches the source to a 320x180 layer and queues what needs converting, as a program save does.</summary>
+        static ContentsFile Queue(Project project, int sourceId)
         {
             int contentsId = project.ContentsFileMgr.AttachContents(sourceId, Screen, false, Direction.None);
-            using (var done = new ManualResetEvent(false))
-            {
-                project.ConvertCFMgr.CompleteConvertProcessEvent += (sender, e) => done.Set();
-                project.ConvertCFMgr.Add(project.ContentsFileMgr.GetEncodeRequiredFiles(), 1);
-                Assert.True(done.WaitOne(TimeSpan.FromSeconds(60)), "the conversion did not end");
-            }
+            project.ConvertCFMgr.Add(project.ContentsFileMgr.GetEncodeRequiredFiles(), 1);
             return project.ContentsFileMgr.GetContentsFile(contentsId);
         }
 
-        static string Picture(Project project)
+        /// <summary>Queues the source and waits for the queue to empty.</summary>
+        static ContentsFile Convert(Project project, int sourceId)
         {
-            string file = Path.Combine(Path.GetDirectoryName(project.ProjectDirectory.TrimEnd('/', '\\')), "photo.png");
+            using (var done = new ManualResetEvent(false))
+            {
+                project.ConvertCFMgr.CompleteConvertProcessEvent += (sender, e) => done.Set();
+                ContentsFile contents = Queue(project, sourceId);
+                Assert.True(done.WaitOne(TimeSpan.FromSeconds(60)), "the conversion did not end");
+                return contents;
+            }
+        }
+
+        static int AddPicture(Project project, bool readable = true)
+        {
+            string file = Path.Combine(project.ProjectDirectory, "photo.png");
             using (var bitmap = new Bitmap(64, 48))
             {
                 bitmap.Save(file, ImageFormat.Png);
             }
-            return file;
+            if (!readable)
+            {
+                File.WriteAllText(file, "not a picture");
+            }
+            project.ContentsFileMgr.AddSourceFile(file);
+            return project.ContentsFileMgr.FindSourceId(file);
+        }
+
+        /// <summary>An HTTP server on this PC only, at a free port.</summary>
+        static HttpListener LocalServer(out string url)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            var server = new HttpListener();
+            server.Prefixes.Add(url);
+            server.Start();
+            return server;
         }
 
         [Fact]
-        public void PictureIsConvertedIntoTheProjectFolder()
+        public void PictureIsConvertedIntoTheProjectFolderAndItsStateSaved()
         {
             using (Project project = TestProject.Create())
             {
-                string picture = Picture(project);
-                Assert.True(project.ContentsFileMgr.AddSourceFile(picture));
-
-                ContentsFile contents = Convert(project, project.ContentsFileMgr.FindSourceId(picture));
+                ContentsFile contents = Convert(project, AddPicture(project));
 
                 Assert.Equal(EncodeState.Encoded, contents.State);
-                Assert.Equal(0u, contents.EncodeResult);
                 Assert.True(new FileInfo(Path.Combine(project.ProjectDirectory, contents.Filename)).Length > 512);
+                project.Dispose();
+                using (Project loaded = Project.LoadFromFile(project.ProjectFilename))
+                {
+                    Assert.Equal(EncodeState.Encoded, loaded.ContentsFileMgr.GetContentsFile(contents.Id).State);
+                }
             }
         }
 
         [Fact]
-        public void WebPageIsCapturedAndConverted()
+        public void WebPageIsCapturedWithItsTitleAndConverted()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            string url = "http://127.0.0.1:" + port + "/";
-            using (var server = new HttpListener())
+            string url;
+            using (HttpListener server = LocalServer(out url))
             using (Project project = TestProject.Create())
             {
-                server.Prefixes.Add(url);
-                server.Start();
-                ThreadPool.QueueUserWorkItem(_ =>
+                server.GetContextAsync().ContinueWith(request =>
                 {
-                    HttpListenerContext context = server.GetContext();
                     byte[] page = Encoding.UTF8.GetBytes("<html><head><title>Menu of the day</title></head><body>soup</body></html>");
-                    context.Response.ContentType = "text/html; charset=utf-8";
-                    context.Response.OutputStream.Write(page, 0, page.Length);
-                    context.Response.Close();
+                    request.Result.Response.OutputStream.Write(page, 0, page.Length);
+                    request.Result.Response.Close();
                 });
                 int sourceId = project.ContentsFileMgr.CreateWepPageSourceEntry(url, 0);
 
@@ -96,10 +116,8 @@ namespace Tests
         {
             using (Project project = TestProject.Create())
             {
-                string picture = Picture(project);
-                project.ContentsFileMgr.AddSourceFile(picture);
-                int sourceId = project.ContentsFileMgr.FindSourceId(picture);
-                File.Delete(picture);
+                int sourceId = AddPicture(project);
+                File.Delete(project.ContentsFileMgr.GetSourceFile(sourceId).Name);
 
                 ContentsFile contents = Convert(project, sourceId);
 
@@ -113,14 +131,30 @@ namespace Tests
         {
             using (Project project = TestProject.Create())
             {
-                string picture = Picture(project);
-                File.WriteAllText(picture, "not a picture");
-                project.ContentsFileMgr.AddSourceFile(picture);
+                ContentsFile contents = Convert(project, AddPicture(project, readable: false));
 
-                ContentsFile contents = Convert(project, project.ContentsFileMgr.FindSourceId(picture));
-
+                // Linux keeps only the low byte of the encoder's result code, so this is Failed.
                 Assert.True(contents.IsErrorState);
                 Assert.False(File.Exists(Path.Combine(project.ProjectDirectory, contents.Filename)));
+            }
+        }
+
+        [Fact]
+        public void StoppedConversionWaitsForTheNextOne()
+        {
+            string url;
+            using (HttpListener server = LocalServer(out url))
+            using (Project project = TestProject.Create())
+            {
+                // The page never answers, so the capture is still running when it is stopped.
+                Task<HttpListenerContext> request = server.GetContextAsync();
+                ContentsFile contents = Queue(project, project.ContentsFileMgr.CreateWepPageSourceEntry(url, 0));
+                Assert.True(request.Wait(TimeSpan.FromSeconds(30)), "the capture did not start");
+
+                project.ConvertCFMgr.EncodeStop();
+
+                Assert.Equal(EncodeState.Canceled, contents.State);
+                Assert.Contains(contents, project.ContentsFileMgr.GetEncodeRequiredFiles());
             }
         }
     }

@@ -615,9 +615,9 @@ namespace media_transporter2
 			}
 
 			string name = fileName;
-			int checkNum = fileName.LastIndexOf('\\');
-			// Only the part after the last backslash is kept. A backslash at index 0 leaves the
-			// name unchanged.
+			int checkNum = fileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
+			// Only the part after the last folder separator is kept. A separator at index 0 leaves
+			// the name unchanged.
 			if (0 < checkNum && checkNum < fileName.Length)
 			{
 				name = fileName.Substring(checkNum + 1);

@@ -114,11 +114,13 @@ namespace media_transporter2.DataStructure
             get
             {
                 // WebCaptureFail counts both as needing encoding and as an error state, so a
-                // failed capture stays in the encode set.
+                // failed capture stays in the encode set. A stopped conversion (Canceled) waits
+                // for the next one.
                 switch (state)
                 {
                     case EncodeState.None:
                     case EncodeState.SourceUpdated:
+                    case EncodeState.Canceled:
                     case EncodeState.WebCaptureFail:
                         return true;
                     default:
