@@ -44,7 +44,9 @@ namespace media_transporter2.Converter
 
             InitializeComponent();
 
-            ProcessGetset();
+            // The copy starts once the dialog is shown: ShowDialog clears a DialogResult set
+            // before it, so a copy finished earlier would leave the dialog open.
+            Shown += (sender, e) => ProcessGetset();
         }
 
         private void ProcessGetset()

@@ -379,6 +379,9 @@ namespace media_transporter2.GUI
             this.Controls.Add(this.ItemGrid);
             this.Controls.Add(this.ButtonPanel);
             this.Controls.Add(this.ListNameLabel);
+            // The owners size the list to the panel that holds it; it keeps filling that panel
+            // when the panel is resized (e.g. the timetable editor inside the Schedule screen's tab).
+            this.Dock = DockStyle.Fill;
             this.Name = "CommonItemListView";
             ((System.ComponentModel.ISupportInitialize)(this.ItemGrid)).EndInit();
             this.ButtonPanel.ResumeLayout(false);

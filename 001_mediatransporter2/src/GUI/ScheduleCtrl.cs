@@ -65,10 +65,9 @@ namespace media_transporter2.GUI
             _calendarControl.AddControl(_calendar);
             _calendar.Initialize();
             _calendarControl.PageClicked += (sender, e) => _calendar.SetDispCalendar(YearOfMonth(e.value), e.value);
-            // The grid is set directly too, since a button of a control not yet shown may ignore
-            // PerformClick.
+            // This month is shown first; its button is pressed once the buttons can take a click.
             _calendar.SetDispCalendar(DateTime.Today.Year, DateTime.Today.Month);
-            _calendarControl.SelectMonth(DateTime.Today.Month);
+            _calendarControl.HandleCreated += delegate { _calendarControl.SelectMonth(DateTime.Today.Month); };
 
             //「パッケージ一覧」
             _packageIcon = Resources.PackageIcon_140827a;
@@ -89,8 +88,6 @@ namespace media_transporter2.GUI
             {
                 return _packageIcon;
             }, 1, _packageIcon.Size.Width);
-
-            UpdateTimetableList();
         }
 
         /// <summary>
@@ -113,6 +110,8 @@ namespace media_transporter2.GUI
 
         public override void BeforeEnterPanel()
         {
+            // The timetable editor loads its program list first: binding a combo box makes the
+            // lists select their first row, and the editor then draws with the program names.
             _timetableCtrl.BeforeEnterPanel();
             ReloadPackage();
         }
@@ -424,8 +423,11 @@ namespace media_transporter2.GUI
             Tab.Deselecting += Tab_Deselecting;
             Tab.Selected += Tab_Selected;
 
-            // TimetablePage
+            // TimetablePage: sized here, since Mono sizes a page only once the tab control is shown,
+            // and the anchored timetable editor docked in it would not recover from a small page.
+            TimetablePage.Location = new Point(4, 26);
             TimetablePage.Name = "TimetablePage";
+            TimetablePage.Size = new Size(1012, 574);
             TimetablePage.UseVisualStyleBackColor = true;
 
             // PackagePage: the list on the left, the schedule settings and the calendar beside it
@@ -433,8 +435,10 @@ namespace media_transporter2.GUI
             PackagePage.Controls.Add(ScheduleGroup);
             PackagePage.Controls.Add(Status_Label);
             PackagePage.Controls.Add(panel_PackageList);
+            PackagePage.Location = new Point(4, 26);
             PackagePage.Name = "PackagePage";
             PackagePage.Padding = new Padding(3);
+            PackagePage.Size = new Size(1012, 574);
             PackagePage.UseVisualStyleBackColor = true;
 
             // panel_PackageList
@@ -500,13 +504,14 @@ namespace media_transporter2.GUI
             // ScheduleCtrl
             Controls.Add(Tab);
             Name = "ScheduleCtrl";
-            Size = new Size(1000, 640);
+            Size = new Size(1020, 604);
             Tab.ResumeLayout(false);
             PackagePage.ResumeLayout(false);
             flow_Schedule.ResumeLayout(false);
             flow_Schedule.PerformLayout();
             ScheduleGroup.ResumeLayout(false);
             ResumeLayout(false);
+            PerformLayout();
         }
 
         #endregion
