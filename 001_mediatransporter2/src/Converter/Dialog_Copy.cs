@@ -84,7 +84,7 @@ namespace media_transporter2.Converter
 
         private void _copyMgr_CopyFailedEvent(object sender, EventArgs e)
         {
-            CopyFailed();
+            this.BeginInvoke(new MethodInvoker(CopyFailed));
         }
 
         private void copyProcess_ProgressUpdate(object sender, MultiFileCopyEventArg e)
@@ -118,7 +118,9 @@ namespace media_transporter2.Converter
                 // Set before closing so Set_PercentLabel stops touching the bar while the dialog
                 // closes.
                 _exiting = true;
-                this.DialogResult = DialogResult.OK;
+                // Closed on the window's thread: a result set from the copy thread may not end
+                // the dialog's message loop.
+                this.BeginInvoke(new MethodInvoker(() => this.DialogResult = DialogResult.OK));
             }
         }
 
