@@ -230,6 +230,16 @@ namespace media_transporter2.GUI
             }
         }
 
+        protected override void OnBindingContextChanged(EventArgs e)
+        {
+            // Mono's grid rebinds when the list moves to another parent (as when the main window
+            // changes screens) and selects its first row then; the selection is kept instead.
+            updating = true;
+            base.OnBindingContextChanged(e);
+            updating = false;
+            SelectRow(currentId, false);
+        }
+
         private void ItemGrid_SelectionChanged(object sender, EventArgs e)
         {
             if (updating || SelectedId == currentId)

@@ -73,6 +73,9 @@ namespace media_transporter2.GUI
             // Dialog_ProgramPreviewConfirm
             // 
             this.AcceptButton = this.OK_Btn;
+            // The title comes before the size: Mono keeps room for the caption of a form without
+            // a control box only if it has a title when its client size is set.
+            this.Text = Resources.MsgBox_Title_Confirm;
             this.ClientSize = new Size(330, 85);
             this.ControlBox = false;
             this.Controls.Add(this.Message_Label);
@@ -84,7 +87,6 @@ namespace media_transporter2.GUI
             this.Name = "Dialog_ProgramPreviewConfirm";
             this.ShowInTaskbar = false;
             this.StartPosition = FormStartPosition.CenterParent;
-            this.Text = Resources.MsgBox_Title_Confirm;
             this.ResumeLayout(false);
         }
     }

@@ -206,6 +206,9 @@ namespace media_transporter2.GUI
             // Dialog_RegistCheckFail
             // 
             this.AcceptButton = this.OK_Btn;
+            // The title comes before the size: Mono keeps room for the caption of a form without
+            // a control box only if it has a title when its client size is set.
+            this.Text = Resources.MsgBox_Title_Error;
             this.ClientSize = new Size(584, 275);
             this.ControlBox = false;
             this.Controls.Add(this.OK_Btn);
@@ -216,7 +219,6 @@ namespace media_transporter2.GUI
             this.Name = "Dialog_RegistCheckFail";
             this.ShowInTaskbar = false;
             this.StartPosition = FormStartPosition.CenterParent;
-            this.Text = Resources.MsgBox_Title_Error;
             this.ResumeLayout(false);
         }
     }

@@ -78,6 +78,9 @@ namespace media_transporter2.GUI
             // 
             this.AcceptButton = this.Yes_Btn;
             this.CancelButton = this.Cancel_Btn;
+            // The title comes before the size: Mono keeps room for the caption of a form without
+            // a control box only if it has a title when its client size is set.
+            this.Text = Resources.MsgBox_Title_Confirm;
             this.ClientSize = new Size(330, 103);
             this.ControlBox = false;
             this.Controls.Add(this.Message_Label);
@@ -90,7 +93,6 @@ namespace media_transporter2.GUI
             this.Name = "Dialog_SaveConfirm";
             this.ShowInTaskbar = false;
             this.StartPosition = FormStartPosition.CenterParent;
-            this.Text = Resources.MsgBox_Title_Confirm;
             this.ResumeLayout(false);
         }
     }
