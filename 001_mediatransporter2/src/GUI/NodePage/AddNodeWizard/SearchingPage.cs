@@ -34,14 +34,11 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
         }
 
         /// <summary>
-        /// The same rules as the verify page: STB or Proxy nodes with SxRpc major version 2, whose
-        /// MultiLayer flag matches the project, reachable directly, E-models, not yet registered.
+        /// The nodes the verify page accepts that are not yet registered.
         /// </summary>
         private List<NodeInfo> GetNewNodes()
         {
-            return myProject.LocalNodePool.Where(node => node.Type == NodeType.STB || node.Type == NodeType.Proxy).
-                            Where(node => node.SxRpcVersion.GetMajorVersion() == 2 && myProject.Config.MultiLayerSupport == ((node.StbFeature & StbFeatureFlag.MultiLayer) == StbFeatureFlag.MultiLayer) && node.Routing.IsRemoteNode == false).
-                            Where(node => StbNodeInfo.CheckIsEmodel(node.Model)).
+            return myProject.LocalNodePool.Where(node => StaticNodeVerifyPage.IsAcceptedNode(node, myProject)).
                             Where(node => myProject.NodeMgr.Nodes.FirstOrDefault(nnode => nnode.MacAddr.Equals(node.MacAddr)) == null).ToList();
         }
 

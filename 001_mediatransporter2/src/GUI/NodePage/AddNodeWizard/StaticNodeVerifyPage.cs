@@ -132,16 +132,23 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
             return base.OnCancelButtonClick();
         }
 
+        /// <summary>
+        /// Keeps STB or Proxy nodes with SxRpc major version 2, whose MultiLayer flag matches the
+        /// project setting, that are reachable directly and are E-models. The found count, the
+        /// result list and the network search all use this one rule.
+        /// </summary>
+        internal static bool IsAcceptedNode(NodeInfo node, Project project)
+        {
+            return (node.Type == NodeType.STB || node.Type == NodeType.Proxy)
+                && node.SxRpcVersion.GetMajorVersion() == 2 && project.Config.MultiLayerSupport == ((node.StbFeature & StbFeatureFlag.MultiLayer) == StbFeatureFlag.MultiLayer) && node.Routing.IsRemoteNode == false
+                && StbNodeInfo.CheckIsEmodel(node.Model);
+        }
+
         private void SearchComplete()
         {
             // グリッド表示データを削除
             myNodeList.Clear();
-            // Keeps STB or Proxy nodes with SxRpc major version 2, whose MultiLayer flag matches
-            // the project setting, that are reachable directly and are E-models; this filter must
-            // stay the same as the count in the job-state handler.
-            foreach (NodeInfo node in collectionForVerify.Where(node => node.Type == NodeType.STB || node.Type == NodeType.Proxy).
-                            Where(node => node.SxRpcVersion.GetMajorVersion() == 2 && myProject.Config.MultiLayerSupport == ((node.StbFeature & StbFeatureFlag.MultiLayer) == StbFeatureFlag.MultiLayer) && node.Routing.IsRemoteNode == false).
-                            Where(node => StbNodeInfo.CheckIsEmodel(node.Model)))
+            foreach (NodeInfo node in collectionForVerify.Where(node => IsAcceptedNode(node, myProject)))
             {
                 // 登録済みの機器と照合して、未登録だったら抽出
                 if (myProject.NodeMgr.Nodes.FirstOrDefault(nnode => nnode.MacAddr.Equals(node.MacAddr)) == null)
@@ -169,9 +176,7 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
             {
                 // This runs on the scheduler's thread, so the count is taken here and the controls
                 // are only touched inside Invoke.
-                var cnt = collectionForVerify.Where(node => node.Type == NodeType.STB || node.Type == NodeType.Proxy).
-                            Where(node => node.SxRpcVersion.GetMajorVersion() == 2 && myProject.Config.MultiLayerSupport == ((node.StbFeature & StbFeatureFlag.MultiLayer) == StbFeatureFlag.MultiLayer) && node.Routing.IsRemoteNode == false).
-                            Where(node => StbNodeInfo.CheckIsEmodel(node.Model)).Count();
+                var cnt = collectionForVerify.Count(node => IsAcceptedNode(node, myProject));
                 this.Invoke(new MethodInvoker(delegate ()
                 {
                     if (cnt > 0)
