@@ -69,9 +69,8 @@ namespace media_transporter2.GUI
         private string GetProjectName()
         {
             // The project file sits in a folder named after the project: path "C:\Work" and name
-            // "Show" give "C:\Work\Show\Show" plus the configured extension. A trailing backslash
-            // in the path doubles the separator.
-            return ProjectPath_TBox.Text + "\\" + ProjectName_TBox.Text + "\\" + ProjectName_TBox.Text + Settings.Default.ProjectFile_Extension;
+            // "Show" give "C:\Work\Show\Show" plus the configured extension.
+            return Path.Combine(ProjectPath_TBox.Text, ProjectName_TBox.Text, ProjectName_TBox.Text + Settings.Default.ProjectFile_Extension);
         }
 
         private string GetDefaultPath()
