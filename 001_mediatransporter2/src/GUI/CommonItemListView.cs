@@ -49,23 +49,16 @@ namespace media_transporter2.GUI
 
         public string ListName
         {
-            get { return ListNameLabel.Text; }
             set { ListNameLabel.Text = value; }
         }
 
         /// <summary>
         /// 選択中の項目のID。選択がなければ -1
+        /// While the owner is asked whether the selection may change, this is still the row it has.
         /// </summary>
         public int SelectedId
         {
-            get
-            {
-                if (ItemGrid.SelectedRows.Count == 0)
-                {
-                    return -1;
-                }
-                return (int)ItemGrid.SelectedRows[0].Tag;
-            }
+            get { return currentId; }
         }
 
         /// <summary>
@@ -86,13 +79,11 @@ namespace media_transporter2.GUI
 
         public bool OptionButtonEnable
         {
-            get { return Option_Btn.Enabled; }
             set { Option_Btn.Enabled = value; }
         }
 
         public int RowHeight
         {
-            get { return ItemGrid.RowTemplate.Height; }
             set
             {
                 ItemGrid.RowTemplate.Height = value;
@@ -136,7 +127,9 @@ namespace media_transporter2.GUI
             {
                 manager.RecordUpdateEvent += (sender, e) =>
                 {
-                    if (IsHandleCreated && InvokeRequired)
+                    // Reloaded after the event that changed the record (e.g. a rename committed
+                    // with Enter, while the grid still handles the key).
+                    if (IsHandleCreated)
                     {
                         BeginInvoke((MethodInvoker)Reload);
                     }
@@ -230,6 +223,13 @@ namespace media_transporter2.GUI
             }
         }
 
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            // The owners join the list after SetDataSource: they hear of its row once it is shown.
+            SelectRow(currentId);
+        }
+
         protected override void OnBindingContextChanged(EventArgs e)
         {
             // Mono's grid rebinds when the list moves to another parent (as when the main window
@@ -242,11 +242,12 @@ namespace media_transporter2.GUI
 
         private void ItemGrid_SelectionChanged(object sender, EventArgs e)
         {
-            if (updating || SelectedId == currentId)
+            // Mono's grid clears its selection before it selects the clicked row: only a selected row counts.
+            if (updating || ItemGrid.SelectedRows.Count == 0 || (int)ItemGrid.SelectedRows[0].Tag == currentId)
             {
                 return;
             }
-            int newId = SelectedId;
+            int newId = (int)ItemGrid.SelectedRows[0].Tag;
             // The owner may refuse the change (e.g. unsaved edits kept by Cancel): the row that
             // was selected is selected again.
             if (canChangeItem != null && !canChangeItem())
