@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
@@ -14,7 +13,6 @@ namespace media_transporter2.GUI
     /// </summary>
     public class Dialog_FilePreview : Form
     {
-        private IContainer components;
         private Control _previewCtrl;
 
         public Dialog_FilePreview(string projectDirectory, ContentsFile file, SourceFile source)
@@ -38,15 +36,6 @@ namespace media_transporter2.GUI
             }
             _previewCtrl.Dock = DockStyle.Fill;
             this.Controls.Add(_previewCtrl);
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && components != null)
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
         }
 
         private void InitializeComponent()

@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using media_transporter2.Properties;
@@ -11,7 +10,6 @@ namespace media_transporter2.GUI
     /// </summary>
     public class Dialog_ProgramPreviewConfirm : Form
     {
-        private IContainer components;
         private Label Message_Label;
         private CheckBox Skip_CBox;
         private Button OK_Btn;
@@ -28,15 +26,6 @@ namespace media_transporter2.GUI
         public bool SkipConfirm
         {
             get { return Skip_CBox.Checked; }
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && components != null)
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
         }
 
         private void InitializeComponent()

@@ -14,7 +14,6 @@ namespace media_transporter2.GUI
     public class Dialog_RegistCheckFail : Form
     {
         private Project _myProject;
-        private IContainer components;
         private Label ErrorMessage;
         private ListView FailList;
         private ColumnHeader FileColumn;
@@ -138,15 +137,6 @@ namespace media_transporter2.GUI
         private void OK_Btn_Click(object sender, System.EventArgs e)
         {
             this.Close();
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && components != null)
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
         }
 
         private void InitializeComponent()

@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using media_transporter2.Properties;
@@ -11,7 +10,6 @@ namespace media_transporter2.GUI
     /// </summary>
     public class Dialog_SaveConfirm : Form
     {
-        private IContainer components;
         private Label Message_Label;
         private Button Yes_Btn;
         private Button No_Btn;
@@ -22,15 +20,6 @@ namespace media_transporter2.GUI
             InitializeComponent();
             this.BackColor = Settings.Default.MainControlColor;
             Message_Label.Text = message;
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && components != null)
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
         }
 
         private void InitializeComponent()

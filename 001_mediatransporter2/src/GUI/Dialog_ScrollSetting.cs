@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using media_transporter2.DataStructure;
@@ -13,7 +12,6 @@ namespace media_transporter2.GUI
     /// </summary>
     public class Dialog_ScrollSetting : Form
     {
-        private IContainer components;
         private Label Speed_Label;
         private ComboBox ScrollSpeed_Combo;
         private Label Color_Label;
@@ -64,15 +62,6 @@ namespace media_transporter2.GUI
                     SetColor(dlg.Color);
                 }
             }
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && components != null)
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
         }
 
         private void InitializeComponent()

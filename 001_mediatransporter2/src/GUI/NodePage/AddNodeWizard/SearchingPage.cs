@@ -17,8 +17,6 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
         Project myProject;
         List<StbNodeInfo> myNodeList;
 
-        private bool disposed;
-
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.ProgressBar progressBar1;
@@ -125,8 +123,6 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
 
         protected override void Dispose(bool disposing)
         {
-            if (disposed) return;
-
             if (disposing)
             {
                 if (components != null)
@@ -136,7 +132,6 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
             }
 
             base.Dispose(disposing);
-            disposed = true;
         }
 
         private void InitializeComponent()
