@@ -192,39 +192,39 @@ namespace media_transporter2.GUI
             this.SettingTable.ColumnCount = 2;
             this.SettingTable.Dock = DockStyle.Fill;
             this.SettingTable.Padding = new Padding(8);
-            this.MultiLayer_Chk = AddCheck("Multi-layer project");
+            this.MultiLayer_Chk = AddCheck(Resources.ConfigCtrl_MultiLayer);
             // Multi-layer is chosen when the project is made; the programs depend on it.
             this.MultiLayer_Chk.Enabled = false;
-            this.BackgroundEncode_Chk = AddCheck("Convert in the background");
-            this.PlayTime_Num = AddNumber("Picture play time (seconds)", 1, Settings.Default.File_MaximumTime);
-            this.VideoQuality_Num = AddNumber("Video quality (0-10)", 0, 10);
-            this.PictureQuality_Num = AddNumber("Picture quality (0-10)", 0, 10);
-            this.TelopQuality_Num = AddNumber("Text scroll quality (0-10)", 0, 10);
-            this.EncodingThreads_Num = AddNumber("Conversions at once", 1, Configuration.GetNumberOfProcessors());
-            this.ScheduleTransfer_Chk = AddCheck("Transfer automatically within a time window");
+            this.BackgroundEncode_Chk = AddCheck(Resources.ConfigCtrl_BackgroundEncode);
+            this.PlayTime_Num = AddNumber(Resources.ConfigCtrl_PictureDefaultPlayTime, 1, Settings.Default.File_MaximumTime);
+            this.VideoQuality_Num = AddNumber(Resources.ConfigCtrl_VideoQuality, 0, 10);
+            this.PictureQuality_Num = AddNumber(Resources.ConfigCtrl_PictureQuality, 0, 10);
+            this.TelopQuality_Num = AddNumber(Resources.ConfigCtrl_TelopQuality, 0, 10);
+            this.EncodingThreads_Num = AddNumber(Resources.ConfigCtrl_MaxEncodingThreads, 1, Configuration.GetNumberOfProcessors());
+            this.ScheduleTransfer_Chk = AddCheck(Resources.ConfigCtrl_ScheduleTransfer);
             this.StartHour_Num = new NumericUpDown() { Maximum = 23, Width = 50 };
             this.StartMinute_Num = new NumericUpDown() { Maximum = 59, Width = 50 };
-            AddRow("Window start (hour, minute)", this.StartHour_Num, this.StartMinute_Num);
+            AddRow(Resources.ConfigCtrl_ScheduleTransferStart, this.StartHour_Num, this.StartMinute_Num);
             this.EndHour_Num = new NumericUpDown() { Maximum = 23, Width = 50 };
             this.EndMinute_Num = new NumericUpDown() { Maximum = 59, Width = 50 };
-            AddRow("Window end (hour, minute)", this.EndHour_Num, this.EndMinute_Num);
-            this.Timeout_Num = AddNumber("Transfer timeout (seconds)", 1, 3600);
-            this.RetrySeconds_Num = AddNumber("Retry interval (seconds)", 0, 3600);
-            this.RetryTimes_Num = AddNumber("Retries", 0, 100);
-            this.Sessions_Num = AddNumber("Transfers at once", 1, 32);
-            this.BandwidthLimit_Chk = AddCheck("Limit the transfer speed");
-            this.Bandwidth_Num = AddNumber("Transfer speed limit (KB/s)", 1, 102400);
-            this.TextColor_Btn = new Button() { Text = "Text", Width = 90 };
-            this.BGColor_Btn = new Button() { Text = "Background", Width = 90 };
+            AddRow(Resources.ConfigCtrl_ScheduleTransferEnd, this.EndHour_Num, this.EndMinute_Num);
+            this.Timeout_Num = AddNumber(Resources.ConfigCtrl_TransferTimeout, 1, 3600);
+            this.RetrySeconds_Num = AddNumber(Resources.ConfigCtrl_TransferRetrySeconds, 0, 3600);
+            this.RetryTimes_Num = AddNumber(Resources.ConfigCtrl_TransferRetryTimes, 0, 100);
+            this.Sessions_Num = AddNumber(Resources.ConfigCtrl_MaxTransferSessions, 1, 32);
+            this.BandwidthLimit_Chk = AddCheck(Resources.ConfigCtrl_BandwidthLimit);
+            this.Bandwidth_Num = AddNumber(Resources.ConfigCtrl_BandwidthLimitValue, 1, 102400);
+            this.TextColor_Btn = new Button() { Text = Resources.Telop_Text_Color, Width = 90, AutoSize = true };
+            this.BGColor_Btn = new Button() { Text = Resources.Telop_Back_Color, Width = 90, AutoSize = true };
             this.TextColor_Btn.Click += new EventHandler(this.Color_Btn_Click);
             this.BGColor_Btn.Click += new EventHandler(this.Color_Btn_Click);
-            AddRow("Text scroll colours", this.TextColor_Btn, this.BGColor_Btn);
-            this.AutoRefresh_Chk = AddCheck("Check the devices' status when the Transmit screen opens");
+            AddRow(Resources.TextScroll, this.TextColor_Btn, this.BGColor_Btn);
+            this.AutoRefresh_Chk = AddCheck(Resources.ConfigCtrl_AutoRefreshNodeStatus);
             // 
             // Default_Btn
             // 
             this.Default_Btn.AutoSize = true;
-            this.Default_Btn.Text = "Default";
+            this.Default_Btn.Text = Resources.Button_Default;
             this.Default_Btn.Click += new EventHandler(this.Default_Btn_Click);
             // 
             // OK_Btn
@@ -258,7 +258,7 @@ namespace media_transporter2.GUI
             this.MinimizeBox = false;
             this.ShowInTaskbar = false;
             this.StartPosition = FormStartPosition.CenterParent;
-            this.Text = "Project settings";
+            this.Text = Resources.ConfigCtrl_Title;
             this.ResumeLayout(false);
             this.PerformLayout();
         }

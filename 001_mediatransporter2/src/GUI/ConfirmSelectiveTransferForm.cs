@@ -47,14 +47,14 @@ namespace media_transporter2.GUI
             this.Message_Label.Location = new System.Drawing.Point(12, 12);
             this.Message_Label.Name = "Message_Label";
             this.Message_Label.Size = new System.Drawing.Size(396, 60);
-            this.Message_Label.Text = "Transfer the package assigned to each selected device now?\r\nFiles on a device that its package does not use may be deleted.";
+            this.Message_Label.Text = Resources.Transfer_Selective_Confirm;
             // 
             // Skip_Chk
             // 
             this.Skip_Chk.AutoSize = true;
             this.Skip_Chk.Location = new System.Drawing.Point(12, 80);
             this.Skip_Chk.Name = "Skip_Chk";
-            this.Skip_Chk.Text = "Don't show this again";
+            this.Skip_Chk.Text = Resources.Check_DoNotShowAgain;
             // 
             // OK_Btn
             // 

@@ -47,7 +47,7 @@ namespace media_transporter2.GUI
             this.Skip_CBox.Location = new Point(12, 52);
             this.Skip_CBox.Name = "Skip_CBox";
             this.Skip_CBox.Size = new Size(220, 20);
-            this.Skip_CBox.Text = "Do not show this again";
+            this.Skip_CBox.Text = Resources.Check_DoNotShowAgain;
             this.Skip_CBox.UseVisualStyleBackColor = true;
             // 
             // OK_Btn

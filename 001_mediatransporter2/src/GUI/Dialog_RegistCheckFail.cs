@@ -154,7 +154,7 @@ namespace media_transporter2.GUI
             this.ErrorMessage.Location = new Point(12, 9);
             this.ErrorMessage.Name = "ErrorMessage";
             this.ErrorMessage.Size = new Size(560, 20);
-            this.ErrorMessage.Text = "These files cannot be registered:";
+            this.ErrorMessage.Text = Resources.RegistCheckFail_Message;
             // 
             // FailList
             // 

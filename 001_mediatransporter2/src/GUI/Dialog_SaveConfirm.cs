@@ -42,7 +42,7 @@ namespace media_transporter2.GUI
             this.Yes_Btn.Location = new Point(81, 68);
             this.Yes_Btn.Name = "Yes_Btn";
             this.Yes_Btn.Size = new Size(75, 23);
-            this.Yes_Btn.Text = "Yes";
+            this.Yes_Btn.Text = Resources.Button_Yes;
             this.Yes_Btn.UseVisualStyleBackColor = true;
             // 
             // No_Btn
@@ -51,7 +51,7 @@ namespace media_transporter2.GUI
             this.No_Btn.Location = new Point(162, 68);
             this.No_Btn.Name = "No_Btn";
             this.No_Btn.Size = new Size(75, 23);
-            this.No_Btn.Text = "No";
+            this.No_Btn.Text = Resources.Button_No;
             this.No_Btn.UseVisualStyleBackColor = true;
             // 
             // Cancel_Btn

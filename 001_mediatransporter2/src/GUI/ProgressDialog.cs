@@ -55,7 +55,7 @@ namespace media_transporter2.GUI
             this.Message_Label.Location = new System.Drawing.Point(12, 12);
             this.Message_Label.Name = "Message_Label";
             this.Message_Label.Size = new System.Drawing.Size(300, 20);
-            this.Message_Label.Text = "Updating the device list...";
+            this.Message_Label.Text = Resources.Msg_DeviceListUpdating;
             // 
             // progressBar1
             // 

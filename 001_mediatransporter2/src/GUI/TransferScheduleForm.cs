@@ -68,7 +68,7 @@ namespace media_transporter2.GUI
             this.Enable_Chk.AutoSize = true;
             this.Enable_Chk.Location = new System.Drawing.Point(12, 12);
             this.Enable_Chk.Name = "Enable_Chk";
-            this.Enable_Chk.Text = "Transfer only in this time window";
+            this.Enable_Chk.Text = Resources.TransferSchedule_Enable;
             this.Enable_Chk.CheckedChanged += new System.EventHandler(this.Enable_Chk_CheckedChanged);
             // 
             // Start_Label
@@ -138,7 +138,7 @@ namespace media_transporter2.GUI
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-            this.Text = "Automatic transfer";
+            this.Text = Resources.TransferSchedule_Title;
             this.ResumeLayout(false);
             this.PerformLayout();
         }

@@ -122,6 +122,12 @@ namespace media_transporter2.Properties {
             }
         }
         
+        internal static string Button_Default {
+            get {
+                return ResourceManager.GetString("Button_Default", resourceCulture);
+            }
+        }
+        
         internal static string Button_Delete {
             get {
                 return ResourceManager.GetString("Button_Delete", resourceCulture);
@@ -149,6 +155,12 @@ namespace media_transporter2.Properties {
         internal static string Button_ModelSave {
             get {
                 return ResourceManager.GetString("Button_ModelSave", resourceCulture);
+            }
+        }
+        
+        internal static string Button_No {
+            get {
+                return ResourceManager.GetString("Button_No", resourceCulture);
             }
         }
         
@@ -254,6 +266,12 @@ namespace media_transporter2.Properties {
             }
         }
         
+        internal static string Button_Yes {
+            get {
+                return ResourceManager.GetString("Button_Yes", resourceCulture);
+            }
+        }
+        
         internal static string CalendarState_EveryDay {
             get {
                 return ResourceManager.GetString("CalendarState_EveryDay", resourceCulture);
@@ -284,6 +302,12 @@ namespace media_transporter2.Properties {
             get {
                 object obj = ResourceManager.GetObject("cb_unchecked", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static string Check_DoNotShowAgain {
+            get {
+                return ResourceManager.GetString("Check_DoNotShowAgain", resourceCulture);
             }
         }
         
@@ -336,9 +360,117 @@ namespace media_transporter2.Properties {
             }
         }
         
+        internal static string ConfigCtrl_AutoRefreshNodeStatus {
+            get {
+                return ResourceManager.GetString("ConfigCtrl_AutoRefreshNodeStatus", resourceCulture);
+            }
+        }
+        
+        internal static string ConfigCtrl_BackgroundEncode {
+            get {
+                return ResourceManager.GetString("ConfigCtrl_BackgroundEncode", resourceCulture);
+            }
+        }
+        
+        internal static string ConfigCtrl_BandwidthLimit {
+            get {
+                return ResourceManager.GetString("ConfigCtrl_BandwidthLimit", resourceCulture);
+            }
+        }
+        
+        internal static string ConfigCtrl_BandwidthLimitValue {
+            get {
+                return ResourceManager.GetString("ConfigCtrl_BandwidthLimitValue", resourceCulture);
+            }
+        }
+        
         internal static string ConfigCtrl_ConfirmDefault {
             get {
                 return ResourceManager.GetString("ConfigCtrl_ConfirmDefault", resourceCulture);
+            }
+        }
+        
+        internal static string ConfigCtrl_MaxEncodingThreads {
+            get {
+                return ResourceManager.GetString("ConfigCtrl_MaxEncodingThreads", resourceCulture);
+            }
+        }
+        
+        internal static string ConfigCtrl_MaxTransferSessions {
+            get {
+                return ResourceManager.GetString("ConfigCtrl_MaxTransferSessions", resourceCulture);
+            }
+        }
+        
+        internal static string ConfigCtrl_MultiLayer {
+            get {
+                return ResourceManager.GetString("ConfigCtrl_MultiLayer", resourceCulture);
+            }
+        }
+        
+        internal static string ConfigCtrl_PictureDefaultPlayTime {
+            get {
+                return ResourceManager.GetString("ConfigCtrl_PictureDefaultPlayTime", resourceCulture);
+            }
+        }
+        
+        internal static string ConfigCtrl_PictureQuality {
+            get {
+                return ResourceManager.GetString("ConfigCtrl_PictureQuality", resourceCulture);
+            }
+        }
+        
+        internal static string ConfigCtrl_ScheduleTransfer {
+            get {
+                return ResourceManager.GetString("ConfigCtrl_ScheduleTransfer", resourceCulture);
+            }
+        }
+        
+        internal static string ConfigCtrl_ScheduleTransferEnd {
+            get {
+                return ResourceManager.GetString("ConfigCtrl_ScheduleTransferEnd", resourceCulture);
+            }
+        }
+        
+        internal static string ConfigCtrl_ScheduleTransferStart {
+            get {
+                return ResourceManager.GetString("ConfigCtrl_ScheduleTransferStart", resourceCulture);
+            }
+        }
+        
+        internal static string ConfigCtrl_TelopQuality {
+            get {
+                return ResourceManager.GetString("ConfigCtrl_TelopQuality", resourceCulture);
+            }
+        }
+        
+        internal static string ConfigCtrl_Title {
+            get {
+                return ResourceManager.GetString("ConfigCtrl_Title", resourceCulture);
+            }
+        }
+        
+        internal static string ConfigCtrl_TransferRetrySeconds {
+            get {
+                return ResourceManager.GetString("ConfigCtrl_TransferRetrySeconds", resourceCulture);
+            }
+        }
+        
+        internal static string ConfigCtrl_TransferRetryTimes {
+            get {
+                return ResourceManager.GetString("ConfigCtrl_TransferRetryTimes", resourceCulture);
+            }
+        }
+        
+        internal static string ConfigCtrl_TransferTimeout {
+            get {
+                return ResourceManager.GetString("ConfigCtrl_TransferTimeout", resourceCulture);
+            }
+        }
+        
+        internal static string ConfigCtrl_VideoQuality {
+            get {
+                return ResourceManager.GetString("ConfigCtrl_VideoQuality", resourceCulture);
             }
         }
         
@@ -624,6 +756,12 @@ namespace media_transporter2.Properties {
             }
         }
         
+        internal static string DebugNodePage_Message {
+            get {
+                return ResourceManager.GetString("DebugNodePage_Message", resourceCulture);
+            }
+        }
+        
         internal static string DelFailTxt_Package_Multi {
             get {
                 return ResourceManager.GetString("DelFailTxt_Package_Multi", resourceCulture);
@@ -753,6 +891,12 @@ namespace media_transporter2.Properties {
         internal static string FileImportPage_ImportResultMessage {
             get {
                 return ResourceManager.GetString("FileImportPage_ImportResultMessage", resourceCulture);
+            }
+        }
+        
+        internal static string FileImportPage_Message {
+            get {
+                return ResourceManager.GetString("FileImportPage_Message", resourceCulture);
             }
         }
         
@@ -1077,6 +1221,48 @@ namespace media_transporter2.Properties {
             }
         }
         
+        internal static string ManualListPage_Message {
+            get {
+                return ResourceManager.GetString("ManualListPage_Message", resourceCulture);
+            }
+        }
+        
+        internal static string MethodSelectPage_Debug {
+            get {
+                return ResourceManager.GetString("MethodSelectPage_Debug", resourceCulture);
+            }
+        }
+        
+        internal static string MethodSelectPage_Import {
+            get {
+                return ResourceManager.GetString("MethodSelectPage_Import", resourceCulture);
+            }
+        }
+        
+        internal static string MethodSelectPage_MacAddress {
+            get {
+                return ResourceManager.GetString("MethodSelectPage_MacAddress", resourceCulture);
+            }
+        }
+        
+        internal static string MethodSelectPage_Manual {
+            get {
+                return ResourceManager.GetString("MethodSelectPage_Manual", resourceCulture);
+            }
+        }
+        
+        internal static string MethodSelectPage_Message {
+            get {
+                return ResourceManager.GetString("MethodSelectPage_Message", resourceCulture);
+            }
+        }
+        
+        internal static string MethodSelectPage_Search {
+            get {
+                return ResourceManager.GetString("MethodSelectPage_Search", resourceCulture);
+            }
+        }
+        
         internal static string MonDay {
             get {
                 return ResourceManager.GetString("MonDay", resourceCulture);
@@ -1086,6 +1272,12 @@ namespace media_transporter2.Properties {
         internal static string Msg_DeviceListUpdatedWarning {
             get {
                 return ResourceManager.GetString("Msg_DeviceListUpdatedWarning", resourceCulture);
+            }
+        }
+        
+        internal static string Msg_DeviceListUpdating {
+            get {
+                return ResourceManager.GetString("Msg_DeviceListUpdating", resourceCulture);
             }
         }
         
@@ -1394,6 +1586,12 @@ namespace media_transporter2.Properties {
         internal static string NodeTag_Name_Duplication {
             get {
                 return ResourceManager.GetString("NodeTag_Name_Duplication", resourceCulture);
+            }
+        }
+        
+        internal static string NotFoundPage_Message {
+            get {
+                return ResourceManager.GetString("NotFoundPage_Message", resourceCulture);
             }
         }
         
@@ -2082,6 +2280,12 @@ namespace media_transporter2.Properties {
             }
         }
         
+        internal static string RegistCheckFail_Message {
+            get {
+                return ResourceManager.GetString("RegistCheckFail_Message", resourceCulture);
+            }
+        }
+        
         internal static System.Drawing.Bitmap RegPlayList {
             get {
                 object obj = ResourceManager.GetObject("RegPlayList", resourceCulture);
@@ -2104,6 +2308,12 @@ namespace media_transporter2.Properties {
         internal static string Resolution {
             get {
                 return ResourceManager.GetString("Resolution", resourceCulture);
+            }
+        }
+        
+        internal static string ResultListPage_Message {
+            get {
+                return ResourceManager.GetString("ResultListPage_Message", resourceCulture);
             }
         }
         
@@ -2189,6 +2399,12 @@ namespace media_transporter2.Properties {
         internal static string SearchingPage_FoundMessage {
             get {
                 return ResourceManager.GetString("SearchingPage_FoundMessage", resourceCulture);
+            }
+        }
+        
+        internal static string SearchingPage_SearchingMessage {
+            get {
+                return ResourceManager.GetString("SearchingPage_SearchingMessage", resourceCulture);
             }
         }
         
@@ -2681,9 +2897,27 @@ namespace media_transporter2.Properties {
             }
         }
         
+        internal static string Transfer_Selective_Confirm {
+            get {
+                return ResourceManager.GetString("Transfer_Selective_Confirm", resourceCulture);
+            }
+        }
+        
         internal static string Transfer_Stop_Confirm {
             get {
                 return ResourceManager.GetString("Transfer_Stop_Confirm", resourceCulture);
+            }
+        }
+        
+        internal static string TransferSchedule_Enable {
+            get {
+                return ResourceManager.GetString("TransferSchedule_Enable", resourceCulture);
+            }
+        }
+        
+        internal static string TransferSchedule_Title {
+            get {
+                return ResourceManager.GetString("TransferSchedule_Title", resourceCulture);
             }
         }
         
@@ -2711,9 +2945,21 @@ namespace media_transporter2.Properties {
             }
         }
         
+        internal static string WebPage_AutoRefresh {
+            get {
+                return ResourceManager.GetString("WebPage_AutoRefresh", resourceCulture);
+            }
+        }
+        
         internal static string WebPage_InvalidContentsType {
             get {
                 return ResourceManager.GetString("WebPage_InvalidContentsType", resourceCulture);
+            }
+        }
+        
+        internal static string WebPage_RefreshSpanUnit {
+            get {
+                return ResourceManager.GetString("WebPage_RefreshSpanUnit", resourceCulture);
             }
         }
         

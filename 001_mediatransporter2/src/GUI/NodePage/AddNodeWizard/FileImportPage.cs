@@ -142,7 +142,7 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
             this.label1.AutoSize = true;
             this.label1.Location = new System.Drawing.Point(16, 16);
             this.label1.Name = "label1";
-            this.label1.Text = "Choose the CSV file to import.";
+            this.label1.Text = Properties.Resources.FileImportPage_Message;
             // 
             // fileNameTextBox
             // 

@@ -84,7 +84,7 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
             this.label1.AutoSize = true;
             this.label1.Location = new System.Drawing.Point(16, 16);
             this.label1.Name = "label1";
-            this.label1.Text = "Choose how to add devices.";
+            this.label1.Text = Properties.Resources.MethodSelectPage_Message;
             // 
             // searchRadio
             // 
@@ -94,7 +94,7 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
             this.searchRadio.Name = "searchRadio";
             this.searchRadio.TabIndex = 0;
             this.searchRadio.TabStop = true;
-            this.searchRadio.Text = "Search the network for devices";
+            this.searchRadio.Text = Properties.Resources.MethodSelectPage_Search;
             // 
             // manualRadio
             // 
@@ -102,7 +102,7 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
             this.manualRadio.Location = new System.Drawing.Point(32, 76);
             this.manualRadio.Name = "manualRadio";
             this.manualRadio.TabIndex = 1;
-            this.manualRadio.Text = "Enter host names or IP addresses";
+            this.manualRadio.Text = Properties.Resources.MethodSelectPage_Manual;
             // 
             // importRadio
             // 
@@ -110,7 +110,7 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
             this.importRadio.Location = new System.Drawing.Point(32, 104);
             this.importRadio.Name = "importRadio";
             this.importRadio.TabIndex = 2;
-            this.importRadio.Text = "Import a CSV file";
+            this.importRadio.Text = Properties.Resources.MethodSelectPage_Import;
             // 
             // macRadio
             // 
@@ -118,7 +118,7 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
             this.macRadio.Location = new System.Drawing.Point(32, 132);
             this.macRadio.Name = "macRadio";
             this.macRadio.TabIndex = 3;
-            this.macRadio.Text = "Enter a MAC address and host name";
+            this.macRadio.Text = Properties.Resources.MethodSelectPage_MacAddress;
             // 
             // debugRadio
             // 
@@ -126,7 +126,7 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
             this.debugRadio.Location = new System.Drawing.Point(32, 160);
             this.debugRadio.Name = "debugRadio";
             this.debugRadio.TabIndex = 4;
-            this.debugRadio.Text = "Debug: add test devices";
+            this.debugRadio.Text = Properties.Resources.MethodSelectPage_Debug;
             this.debugRadio.Visible = false;
             // 
             // MethodSelectPage

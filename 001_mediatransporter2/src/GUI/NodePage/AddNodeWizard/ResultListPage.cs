@@ -103,7 +103,7 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
             this.label1.AutoSize = true;
             this.label1.Location = new System.Drawing.Point(16, 16);
             this.label1.Name = "label1";
-            this.label1.Text = "Check the devices to add.";
+            this.label1.Text = Properties.Resources.ResultListPage_Message;
             // 
             // resultListView
             // 
