@@ -144,13 +144,13 @@ namespace MvdsRpc.SxRpc
         }
     }
 
-    /// <summary>Sets the player's clock to this computer's (players with SxRpc 2.1).</summary>
-    public class SetSystemTime : SxRpcRequest
+    /// <summary>A request that only players with SxRpc 2.1 answer.</summary>
+    public abstract class SxRpc21Request : SxRpcRequest
     {
         private static readonly SxRpcVersionInfo Needed = new SxRpcVersionInfo(2, 1);
 
-        public SetSystemTime(NodeInfo node)
-            : base(node, SxRpcCommand.SetSystemTime)
+        protected SxRpc21Request(NodeInfo node, SxRpcCommand command)
+            : base(node, command)
         {
         }
 
@@ -162,6 +162,15 @@ namespace MvdsRpc.SxRpc
         internal override SxRpcVersionInfo MinimumVersion
         {
             get { return Needed; }
+        }
+    }
+
+    /// <summary>Sets the player's clock to this computer's (players with SxRpc 2.1).</summary>
+    public class SetSystemTime : SxRpc21Request
+    {
+        public SetSystemTime(NodeInfo node)
+            : base(node, SxRpcCommand.SetSystemTime)
+        {
         }
 
         internal override SxRpcResultCode Execute(Player player, SxsJob job)
@@ -282,23 +291,11 @@ namespace MvdsRpc.SxRpc
     }
 
     /// <summary>Tells the player a transfer begins (players with SxRpc 2.1).</summary>
-    public class BeginTransferContents : SxRpcRequest
+    public class BeginTransferContents : SxRpc21Request
     {
-        private static readonly SxRpcVersionInfo Needed = new SxRpcVersionInfo(2, 1);
-
         public BeginTransferContents(NodeInfo node)
             : base(node, SxRpcCommand.BeginTransferContents)
         {
-        }
-
-        public static bool IsSupport(NodeInfo node)
-        {
-            return IsSupport(node, Needed);
-        }
-
-        internal override SxRpcVersionInfo MinimumVersion
-        {
-            get { return Needed; }
         }
 
         internal override SxRpcResultCode Execute(Player player, SxsJob job)
@@ -309,23 +306,11 @@ namespace MvdsRpc.SxRpc
     }
 
     /// <summary>Tells the player the transfer has ended (players with SxRpc 2.1).</summary>
-    public class EndTransferContents : SxRpcRequest
+    public class EndTransferContents : SxRpc21Request
     {
-        private static readonly SxRpcVersionInfo Needed = new SxRpcVersionInfo(2, 1);
-
         public EndTransferContents(NodeInfo node)
             : base(node, SxRpcCommand.EndTransferContents)
         {
-        }
-
-        public static bool IsSupport(NodeInfo node)
-        {
-            return IsSupport(node, Needed);
-        }
-
-        internal override SxRpcVersionInfo MinimumVersion
-        {
-            get { return Needed; }
         }
 
         internal override SxRpcResultCode Execute(Player player, SxsJob job)
@@ -336,10 +321,8 @@ namespace MvdsRpc.SxRpc
     }
 
     /// <summary>The hash of a file on the player (players with SxRpc 2.1), made as SxFileInfo.CalcHash makes it.</summary>
-    public class GetFileHash : SxRpcRequest
+    public class GetFileHash : SxRpc21Request
     {
-        private static readonly SxRpcVersionInfo Needed = new SxRpcVersionInfo(2, 1);
-
         /// <summary>The path given.</summary>
         public string Filename { get; private set; }
         public string HashString { get; private set; }
@@ -348,16 +331,6 @@ namespace MvdsRpc.SxRpc
             : base(node, SxRpcCommand.GetFileHash)
         {
             Filename = remotePath;
-        }
-
-        public static bool IsSupport(NodeInfo node)
-        {
-            return IsSupport(node, Needed);
-        }
-
-        internal override SxRpcVersionInfo MinimumVersion
-        {
-            get { return Needed; }
         }
 
         internal override SxRpcResultCode Execute(Player player, SxsJob job)

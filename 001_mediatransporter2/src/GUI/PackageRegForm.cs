@@ -45,7 +45,7 @@ namespace media_transporter2.GUI
             PackageList.Items.Add(notRegistered);
             foreach (var package in _packageMgr)
             {
-                var item = new ListViewItem(new[] { package.Name, GetStatusText(package.Status) });
+                var item = new ListViewItem(new[] { package.Name, ScheduleCtrl.GetStatusText(package.Status) });
                 item.Tag = package.Id;
                 PackageList.Items.Add(item);
             }
@@ -61,23 +61,6 @@ namespace media_transporter2.GUI
                 }
             }
             OK_Btn.Enabled = (PackageList.SelectedItems.Count == 1);
-        }
-
-        private static string GetStatusText(ContentRecordStatus status)
-        {
-            switch (status)
-            {
-                case ContentRecordStatus.Ready:
-                    return Resources.Package_State_Ready;
-                case ContentRecordStatus.WaitTranscode:
-                    return Resources.Package_State_Wait;
-                case ContentRecordStatus.NotComplete:
-                    return Resources.Package_State_NotComplete;
-                case ContentRecordStatus.HasError:
-                    return Resources.Package_State_Error;
-                default:
-                    return Resources.Package_State_None;
-            }
         }
 
         private void PackageList_SelectedIndexChanged(object sender, EventArgs e)

@@ -321,7 +321,10 @@ namespace media_transporter2.GUI
             Status_Label.Text = Resources.Column_Status + ": " + (enable ? GetStatusText(_current.Status) : Resources.Package_State_None);
         }
 
-        private static string GetStatusText(ContentRecordStatus status)
+        /// <summary>
+        /// The status text of a package, as the Schedule screen and PackageRegForm show it.
+        /// </summary>
+        internal static string GetStatusText(ContentRecordStatus status)
         {
             switch (status)
             {

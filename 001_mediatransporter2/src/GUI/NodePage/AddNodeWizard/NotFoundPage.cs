@@ -28,12 +28,7 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
 
         public override string GetBackPageName()
         {
-            // Typed hosts are shown again for editing; a search is chosen again from the first page.
-            if (PrevPage is StaticNodeVerifyPage)
-            {
-                return AddNodeDefines.Page_Manual;
-            }
-            return AddNodeDefines.Page_Method;
+            return ResultListPage.GetBackPageName(PrevPage);
         }
 
         private void InitializeComponent()

@@ -58,8 +58,17 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
 
         public override string GetBackPageName()
         {
+            return GetBackPageName(PrevPage);
+        }
+
+        /// <summary>
+        /// The page Back leads to from a page that follows the search or the verify page (this
+        /// one and NotFoundPage).
+        /// </summary>
+        internal static string GetBackPageName(WizardPageBase prevPage)
+        {
             // Typed hosts are shown again for editing; a search is chosen again from the first page.
-            if (PrevPage is StaticNodeVerifyPage)
+            if (prevPage is StaticNodeVerifyPage)
             {
                 return AddNodeDefines.Page_Manual;
             }
