@@ -400,7 +400,7 @@ namespace media_transporter2.DataStructure
         public static bool IsValidAliasName(string newAlias)
         {
             // A null alias throws here rather than returning false.
-            if (newAlias.Length > MaxAliasNameLength)
+            if (newAlias.Length > 64)
             {
                 return false;
             }
