@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using media_transporter2.Properties;
@@ -11,7 +10,6 @@ namespace media_transporter2.GUI
     /// </summary>
     public class Dialog_ProgramPreviewConfirm : Form
     {
-        private IContainer components;
         private Label Message_Label;
         private CheckBox Skip_CBox;
         private Button OK_Btn;
@@ -28,15 +26,6 @@ namespace media_transporter2.GUI
         public bool SkipConfirm
         {
             get { return Skip_CBox.Checked; }
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && components != null)
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
         }
 
         private void InitializeComponent()
@@ -58,7 +47,7 @@ namespace media_transporter2.GUI
             this.Skip_CBox.Location = new Point(12, 52);
             this.Skip_CBox.Name = "Skip_CBox";
             this.Skip_CBox.Size = new Size(220, 20);
-            this.Skip_CBox.Text = "Do not show this again";
+            this.Skip_CBox.Text = Resources.Check_DoNotShowAgain;
             this.Skip_CBox.UseVisualStyleBackColor = true;
             // 
             // OK_Btn

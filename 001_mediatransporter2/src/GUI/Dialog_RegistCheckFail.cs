@@ -14,7 +14,6 @@ namespace media_transporter2.GUI
     public class Dialog_RegistCheckFail : Form
     {
         private Project _myProject;
-        private IContainer components;
         private Label ErrorMessage;
         private ListView FailList;
         private ColumnHeader FileColumn;
@@ -140,15 +139,6 @@ namespace media_transporter2.GUI
             this.Close();
         }
 
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && components != null)
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
-        }
-
         private void InitializeComponent()
         {
             this.ErrorMessage = new Label();
@@ -164,7 +154,7 @@ namespace media_transporter2.GUI
             this.ErrorMessage.Location = new Point(12, 9);
             this.ErrorMessage.Name = "ErrorMessage";
             this.ErrorMessage.Size = new Size(560, 20);
-            this.ErrorMessage.Text = "These files cannot be registered:";
+            this.ErrorMessage.Text = Resources.RegistCheckFail_Message;
             // 
             // FailList
             // 

@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using media_transporter2.Properties;
@@ -11,7 +10,6 @@ namespace media_transporter2.GUI
     /// </summary>
     public class Dialog_SaveConfirm : Form
     {
-        private IContainer components;
         private Label Message_Label;
         private Button Yes_Btn;
         private Button No_Btn;
@@ -22,15 +20,6 @@ namespace media_transporter2.GUI
             InitializeComponent();
             this.BackColor = Settings.Default.MainControlColor;
             Message_Label.Text = message;
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && components != null)
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
         }
 
         private void InitializeComponent()
@@ -53,7 +42,7 @@ namespace media_transporter2.GUI
             this.Yes_Btn.Location = new Point(81, 68);
             this.Yes_Btn.Name = "Yes_Btn";
             this.Yes_Btn.Size = new Size(75, 23);
-            this.Yes_Btn.Text = "Yes";
+            this.Yes_Btn.Text = Resources.Button_Yes;
             this.Yes_Btn.UseVisualStyleBackColor = true;
             // 
             // No_Btn
@@ -62,7 +51,7 @@ namespace media_transporter2.GUI
             this.No_Btn.Location = new Point(162, 68);
             this.No_Btn.Name = "No_Btn";
             this.No_Btn.Size = new Size(75, 23);
-            this.No_Btn.Text = "No";
+            this.No_Btn.Text = Resources.Button_No;
             this.No_Btn.UseVisualStyleBackColor = true;
             // 
             // Cancel_Btn

@@ -28,12 +28,7 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
 
         public override string GetBackPageName()
         {
-            // Typed hosts are shown again for editing; a search is chosen again from the first page.
-            if (PrevPage is StaticNodeVerifyPage)
-            {
-                return AddNodeDefines.Page_Manual;
-            }
-            return AddNodeDefines.Page_Method;
+            return ResultListPage.GetBackPageName(PrevPage);
         }
 
         private void InitializeComponent()
@@ -46,7 +41,7 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
             this.label1.AutoSize = true;
             this.label1.Location = new System.Drawing.Point(16, 16);
             this.label1.Name = "label1";
-            this.label1.Text = "No devices that can be added were found.";
+            this.label1.Text = Properties.Resources.NotFoundPage_Message;
             // 
             // NotFoundPage
             // 

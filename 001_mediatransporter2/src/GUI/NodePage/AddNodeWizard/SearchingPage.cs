@@ -17,8 +17,6 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
         Project myProject;
         List<StbNodeInfo> myNodeList;
 
-        private bool disposed;
-
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.ProgressBar progressBar1;
@@ -125,8 +123,6 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
 
         protected override void Dispose(bool disposing)
         {
-            if (disposed) return;
-
             if (disposing)
             {
                 if (components != null)
@@ -136,7 +132,6 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
             }
 
             base.Dispose(disposing);
-            disposed = true;
         }
 
         private void InitializeComponent()
@@ -153,7 +148,7 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
             this.label1.AutoSize = true;
             this.label1.Location = new System.Drawing.Point(16, 16);
             this.label1.Name = "label1";
-            this.label1.Text = "Searching the network for devices...";
+            this.label1.Text = Properties.Resources.SearchingPage_SearchingMessage;
             // 
             // progressBar1
             // 
