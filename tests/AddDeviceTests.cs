@@ -10,10 +10,6 @@ using media_transporter2.GUI.NodePage.AddNodeWizard;
 using MvdsRpc;
 using Xunit;
 
-// The players folder of the MvdsRpc stand-in is one environment variable for the whole process,
-// so test classes that make players must not run side by side.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Tests
 {
     public class AddDeviceTests : IDisposable
@@ -25,15 +21,10 @@ namespace Tests
             Directory.CreateDirectory(dir);
         }
 
-        void MakePlayer(string address, string identity)
-        {
-            Directory.CreateDirectory(Path.Combine(dir, "players", address, "mnt", "usb"));
-            File.WriteAllText(Path.Combine(dir, "players", address, "player.ini"), "[Player]\nMAC=00:11:22:33:44:" + address.Split('.')[3] + "\n" + identity);
-        }
-
         public void Dispose()
         {
             Directory.Delete(dir, true);
+            TestProject.RemovePlayers();
         }
 
         static MacAddress Mac(string text)
@@ -106,12 +97,11 @@ namespace Tests
         [Fact]
         public void VerifyPageKeepsOnlyNewCompatiblePlayers()
         {
-            MakePlayer("127.0.0.41", "Model=MV-500R\n");
-            MakePlayer("127.0.0.42", "Model=MV-500R\nMultiLayer=1\n");
-            MakePlayer("127.0.0.43", "Model=MV-300\n");
-            MakePlayer("127.0.0.44", "Model=MV-500R\nSxRpc=1.0\n");
-            MakePlayer("127.0.0.45", "Model=MV-500T\n");
-            Environment.SetEnvironmentVariable("MVDSRPC_PLAYERS", Path.Combine(dir, "players"));
+            TestProject.MakePlayer("127.0.0.41", "00:11:22:33:44:41");
+            TestProject.MakePlayer("127.0.0.42", "00:11:22:33:44:42", "MultiLayer=1");
+            TestProject.MakePlayer("127.0.0.43", "00:11:22:33:44:43", "Model=MV-300");
+            TestProject.MakePlayer("127.0.0.44", "00:11:22:33:44:44", "SxRpc=1.0");
+            TestProject.MakePlayer("127.0.0.45", "00:11:22:33:44:45", "Model=MV-500T");
 
             var nodeList = new List<StbNodeInfo>();
             using (Project project = TestProject.Create())

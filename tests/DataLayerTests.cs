@@ -4,34 +4,12 @@ using System.IO;
 using System.Linq;
 using media_transporter2.DataStructure;
 using media_transporter2.GUI;
-using media_transporter2.Properties;
-using MvdsRpc;
 using Xunit;
 
 namespace Tests
 {
     public class DataLayerTests
     {
-        [Fact]
-        public void DeviceNameMustBeValidAndUnused()
-        {
-            var nodeMgr = new NodeManager();
-            var lobby = new StbNodeInfo(new MacAddress("00:11:22:33:44:01"), "127.0.0.2") { Alias = "Lobby" };
-            var hall = new StbNodeInfo(new MacAddress("00:11:22:33:44:02"), "127.0.0.3");
-            nodeMgr.AddNode(lobby);
-            nodeMgr.AddNode(hall);
-
-            Assert.True(lobby.NodeNameValidate("Lobby", nodeMgr));
-            Assert.True(hall.NodeNameValidate("", nodeMgr));
-            Assert.False(hall.NodeNameValidate("Hall, east", nodeMgr));
-            var shown = MessageBoxes.Dismiss(() =>
-            {
-                Assert.False(hall.NodeNameValidate("Lobby", nodeMgr));
-                Assert.False(hall.NodeNameValidate(new string('x', 65), nodeMgr));
-            });
-            Assert.Equal(new[] { Resources.MsgBox_Title_Error, Resources.MsgBox_Title_Error }, shown);
-        }
-    
         [Fact]
         public void ContentStateDecidesProgramStatusAndEncodeQueue()
         {

@@ -106,7 +106,7 @@ namespace Tests
             receiver.Start();
             try
             {
-                byte[] data = Encoding.UTF8.GetBytes("<DeviceListUpdateInfo><TargetPath>/tmp/devices.xml</TargetPath></DeviceListUpdateInfo>");
+                byte[] data = Encoding.UTF8.GetBytes("<DeviceListUpdateInfo><TargetPath>devices.xml</TargetPath></DeviceListUpdateInfo>");
                 var message = new byte[Notification.HeaderLength + data.Length];
                 BitConverter.GetBytes((ushort)0x4D54).CopyTo(message, 0);
                 BitConverter.GetBytes((ushort)Notification.EventId.DeviceListUpdated).CopyTo(message, 4);
@@ -119,7 +119,7 @@ namespace Tests
 
                 Notification notification;
                 Assert.True(received.TryTake(out notification, TimeSpan.FromSeconds(10)));
-                Assert.Equal("/tmp/devices.xml", Assert.IsType<DeviceListUpdatedNotification>(notification).TargetPath);
+                Assert.Equal("devices.xml", Assert.IsType<DeviceListUpdatedNotification>(notification).TargetPath);
             }
             finally
             {

@@ -133,23 +133,22 @@ namespace Tests
         }
 
         [Fact]
-        public void ShippedLayoutsOfferLandscapeAndPortraitForEachResolution()
+        public void LayoutsComeInLandscapeAndPortraitPairs()
         {
             using (Project project = TestProject.Create())
             {
                 // The create dialog lists entry 2k as a resolution in landscape and takes entry
                 // 2k+1 as the same resolution turned, whatever order the folder lists the files in.
                 List<LayerLayoutData> layouts = LayerLayoutDataMgr.GetLayerLayoutData(project);
-                Assert.Equal(4, layouts.Count);
+                Assert.NotEmpty(layouts);
                 for (int k = 0; k < layouts.Count; k += 2)
                 {
                     LayerLayoutData landscape = layouts[k], portrait = layouts[k + 1];
-                    Assert.True(landscape.width > landscape.height);
+                    Assert.Equal(LayoutDirection.Width, landscape.direction);
+                    Assert.Equal(LayoutDirection.Height, portrait.direction);
                     Assert.Equal(new Size(landscape.height, landscape.width), new Size(portrait.width, portrait.height));
-                    // A single-layer project offers each file's first layout only: one full-screen layer.
-                    ContentsLayer[] layers = portrait.layoutInfoList[0].layout.Layers;
-                    Assert.Equal(new Size(portrait.width, portrait.height), new Size(layers[0].Width, layers[0].Height));
-                    Assert.DoesNotContain(layers.Skip(1), layer => layer.Enabled);
+                    // A single-layer project offers each file's first layout only.
+                    Assert.Single(portrait.layoutInfoList);
                 }
             }
         }

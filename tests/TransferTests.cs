@@ -1,78 +1,35 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using media_transporter2.DataStructure;
-using MvdsRpc;
 using Xunit;
 
 namespace Tests
 {
     /// <summary>
-    /// TransferManager sending a package to a simulated player (stubs/MvdsRpc): a folder under
-    /// $MVDSRPC_PLAYERS named by its address, found through the information packets as the
-    /// program's start and Project.AfterProjectLoad join them.
+    /// TransferManager sending a package to a player of the device stand-in, found through its
+    /// information packets as the program's start and Project.AfterProjectLoad join them.
     /// </summary>
     public class TransferTests : IDisposable
     {
-        static readonly string Players = Path.Combine(Path.GetTempPath(), "players-" + Guid.NewGuid());
         const string Address = "127.0.0.2";
         const string Mac = "00:11:22:33:44:02";
 
-        readonly string projectDir = Path.Combine(Path.GetTempPath(), "project-" + Guid.NewGuid());
-        Project project;
-
-        static TransferTests()
-        {
-            Environment.SetEnvironmentVariable("MVDSRPC_PLAYERS", Players);
-            // What Program.Main does before it opens the main window (Program is internal).
-            InformationPacketListener listener;
-            InformationPacketListenerFactory.CreateStartedListener(out listener);
-            typeof(Project).Assembly.GetType("media_transporter2.Program").GetField("InfoPacketListener").SetValue(null, listener);
-        }
+        readonly Project project = TestProject.Create();
+        Package package;
 
         string PlayerContents
         {
-            get { return Path.Combine(Players, Address, "mnt", "usb", "contents"); }
+            get { return Path.Combine(TestProject.Players, Address, "mnt", "usb", "contents"); }
         }
 
-        void MakePlayer(string capacity)
+        /// <summary>A new project with a package, attached to the device of a player of this capacity.</summary>
+        StbNodeInfo PrepareTransfer(string capacity)
         {
-            Directory.CreateDirectory(Path.Combine(Players, Address, "mnt", "usb"));
-            File.WriteAllText(Path.Combine(Players, Address, "player.ini"),
-                "[Player]\nMAC=" + Mac + "\nModel=MV-500R\nCapacity=" + capacity + "\n");
-        }
-
-        /// <summary>A new project with a package of one timetable, attached to the player found by its packets.</summary>
-        StbNodeInfo PrepareTransfer(out Package package)
-        {
-            Directory.CreateDirectory(projectDir);
-            string file = Path.Combine(projectDir, "test.mtep");
-            Project created = Project.CreateNewProjectFile(file);
-            created.SaveToFile();
-            created.Dispose();
-            project = Project.LoadFromFile(file);
-
-            var timetable = new Timetable { Name = "timetable" };
-            project.TimetableMgr.Save(timetable, project.ProgramMgr);
-            package = new Package { Name = "package" };
-            package.Schedules.Add(new Schedule { Type = ScheduleTypes.Default, TimetableId = timetable.Id });
-            project.PackageMgr.Save(package, project.TimetableMgr);
-
-            var mac = new MacAddress(Mac);
-            NodeInfo heard = null;
-            for (int i = 0; i < 100 && heard == null; i++)
-            {
-                Thread.Sleep(100);
-                heard = project.LocalNodePool.FirstOrDefault(n => n.MacAddr.Equals(mac));
-            }
-            Assert.NotNull(heard);
-
-            var node = new StbNodeInfo(heard) { IsDiscovered = true };
-            project.NodeMgr.AddNode(node, project.LocalNodePool);
-            project.NodeMgr.AttachPackageToNode(node.MacAddr, package.Id, project.PackageMgr);
-            return node;
+            TestProject.MakePlayer(Address, Mac, "Capacity=" + capacity);
+            package = TestProject.AddPackage(project);
+            return TestProject.AddDevice(project, Mac, package);
         }
 
         void Transfer(StbNodeInfo node)
@@ -86,15 +43,13 @@ namespace Tests
         [Fact]
         public void PackageFilesLandInThePlayersFolder()
         {
-            MakePlayer("64M");
-            Package package;
-            StbNodeInfo node = PrepareTransfer(out package);
+            StbNodeInfo node = PrepareTransfer("64M");
 
             Transfer(node);
 
             Assert.Equal(StbNodeStatus.Complete, node.Status);
             Assert.Equal(package.Id, node.TransferedPackageId);
-            string exported = Path.Combine(projectDir, package.PackageDirectoryName);
+            string exported = Path.Combine(project.ProjectDirectory, package.PackageDirectoryName);
             string[] names = Directory.GetFiles(exported).Select(Path.GetFileName).OrderBy(n => n).ToArray();
             Assert.Contains("package.txt", names);
             Assert.Equal(names, Directory.GetFiles(PlayerContents).Select(Path.GetFileName).OrderBy(n => n).ToArray());
@@ -107,9 +62,7 @@ namespace Tests
         [Fact]
         public void FullPlayerStorageEndsAsStorageFull()
         {
-            MakePlayer("4K");
-            Package package;
-            StbNodeInfo node = PrepareTransfer(out package);
+            StbNodeInfo node = PrepareTransfer("4K");
 
             Transfer(node);
 
@@ -118,14 +71,52 @@ namespace Tests
             Assert.False(File.Exists(Path.Combine(PlayerContents, "package.txt")));
         }
 
+        [Fact]
+        public void StopCancelsATransferWaitingForItsWindow()
+        {
+            StbNodeInfo node = PrepareTransfer("64M");
+            var ended = new ManualResetEvent(false);
+            project.TransferMgr.AllSessionEnd += (sender, e) => ended.Set();
+            // The window opens at the next full hour, so the package is made and then waits for it.
+            DateTime later = DateTime.Now.AddHours(1);
+            var window = new TransferTimePeriod(new Time(later.Hour, 0), new Time((later.Hour + 1) % 24, 0));
+            Assert.Equal(1, project.TransferMgr.EnterAutomaticTransferMode(window));
+            for (DateTime until = DateTime.Now.AddSeconds(30); node.TransferState != StbTransferState.WaitForTransfer && DateTime.Now < until; Thread.Sleep(50))
+            {
+            }
+
+            // What the Stop button does.
+            project.TransferMgr.JobCancel = true;
+            project.TransferMgr.CancelTransfer();
+
+            Assert.True(ended.WaitOne(10000), "the transfer did not end");
+            Assert.Equal(StbTransferState.Canceled, node.TransferState);
+            Assert.False(Directory.Exists(PlayerContents));
+        }
+
+        [Fact]
+        public void StatusCheckReadsThePackageOnThePlayer()
+        {
+            StbNodeInfo node = PrepareTransfer("64M");
+            Transfer(node);
+            var other = new Package { Name = "Other" };
+            Assert.True(project.PackageMgr.Save(other, project.TimetableMgr));
+            project.NodeMgr.AttachPackageToNode(node.MacAddr, other.Id, project.PackageMgr);
+
+            project.TransferMgr.RefreshNodeStatus(new[] { node });
+            for (DateTime until = DateTime.Now.AddSeconds(30); node.TransferState == StbTransferState.CheckStatus && DateTime.Now < until; Thread.Sleep(50))
+            {
+            }
+
+            Assert.Equal(StbNodeStatus.OtherPackage, node.Status);
+            Assert.Equal("Main", node.TransferedPackageName);
+        }
+
         public void Dispose()
         {
-            if (project != null)
-            {
-                project.Dispose();
-            }
-            Directory.Delete(Path.Combine(Players, Address), true);
-            Directory.Delete(projectDir, true);
+            project.Dispose();
+            Directory.Delete(project.ProjectDirectory, true);
+            TestProject.RemovePlayers();
         }
     }
 }

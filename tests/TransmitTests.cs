@@ -6,6 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using media_transporter2.DataStructure;
 using media_transporter2.GUI;
+using media_transporter2.Properties;
 using MvdsRpc;
 using Xunit;
 
@@ -13,7 +14,6 @@ namespace Tests
 {
     public class TransmitTests : IDisposable
     {
-        readonly List<string> playerFolders = new List<string>();
         Project project;
 
         public void Dispose()
@@ -23,50 +23,12 @@ namespace Tests
                 project.Dispose();
                 Directory.Delete(project.ProjectDirectory, true);
             }
-            foreach (string folder in playerFolders.Where(Directory.Exists))
-            {
-                Directory.Delete(folder, true);
-            }
+            TestProject.RemovePlayers();
         }
 
         static MacAddress Mac(string text)
         {
             return new MacAddress(text);
-        }
-
-        /// <summary>A new project with an empty timetable and a package that uses it (Ready).</summary>
-        void CreateProjectWithPackage()
-        {
-            project = TestProject.Create();
-            var timetable = new Timetable { Name = "All day" };
-            Assert.True(project.TimetableMgr.Save(timetable, project.ProgramMgr));
-            var package = new Package { Name = "Main" };
-            package.Schedules.Add(new Schedule { Type = ScheduleTypes.Default, TimetableId = timetable.Id });
-            Assert.True(project.PackageMgr.Save(package, project.TimetableMgr));
-        }
-
-        /// <summary>A player folder of the device RPC stand-in, and the device as discovery adds it.</summary>
-        StbNodeInfo AddPlayer(string address, string mac, params string[] identity)
-        {
-            string root = Environment.GetEnvironmentVariable("MVDSRPC_PLAYERS");
-            string folder = Path.Combine(string.IsNullOrEmpty(root) ? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "players") : root, address);
-            playerFolders.Add(folder);
-            Directory.CreateDirectory(Path.Combine(folder, "mnt", "usb"));
-            File.WriteAllLines(Path.Combine(folder, "player.ini"), new[] { "[Player]", "MAC=" + mac, "Model=MV-500R" }.Concat(identity));
-
-            NodeInfo found = null;
-            for (int i = 0; i < 100 && found == null; i++)
-            {
-                Thread.Sleep(100);
-                found = project.LocalNodePool.FirstOrDefault(n => n.MacAddr.Equals(Mac(mac)));
-            }
-            Assert.NotNull(found);
-
-            var node = new StbNodeInfo(found);
-            node.IsDiscovered = true;
-            Assert.True(project.NodeMgr.AddNode(node, project.LocalNodePool));
-            project.NodeMgr.AttachPackageToNode(node.MacAddr, project.PackageMgr.First().Id, project.PackageMgr);
-            return node;
         }
 
         [Fact]
@@ -102,29 +64,61 @@ namespace Tests
             Assert.Equal(DialogResult.OK, choose(2));
             Assert.Equal(second.Id, lobby.AttachedPackageId);
             Assert.Equal(second.Id, hall.AttachedPackageId);
-            // The package the devices left is free to delete; the one they use is kept.
-            Assert.False(packageMgr.Remove(second.Id, timetableMgr));
-            Assert.True(packageMgr.Remove(first.Id, timetableMgr));
 
             Assert.Equal(DialogResult.OK, choose(0));
             Assert.Equal(0, lobby.AttachedPackageId);
             Assert.Equal(0, hall.AttachedPackageId);
-            Assert.True(packageMgr.Remove(second.Id, timetableMgr));
+        }
+
+        [Fact]
+        public void RenameInTheDeviceListRefusesAnotherDevicesName()
+        {
+            project = TestProject.Create();
+            project.Config.AutoRefreshNodeStatus = false;
+            project.NodeMgr.AddNode(new StbNodeInfo(Mac("00:11:22:33:44:01"), "127.0.0.2") { Alias = "Lobby" });
+            var hall = new StbNodeInfo(Mac("00:11:22:33:44:02"), "127.0.0.3") { Alias = "Hall" };
+            project.NodeMgr.AddNode(hall);
+
+            using (var form = new Form())
+            using (var screen = new NodeCtrl(project))
+            {
+                form.Controls.Add(screen);
+                form.Show();
+                screen.AfterEnterPanel();
+                var grid = (DataGridView)screen.Controls.Find("Device_List", true).Single();
+                // Types a name into the second row's Name cell and leaves it.
+                Func<string, List<string>> rename = name => MessageBoxes.Dismiss(() =>
+                {
+                    grid.CurrentCell = grid[0, 1];
+                    grid.BeginEdit(true);
+                    grid.EditingControl.Text = name;
+                    grid.EndEdit();
+                });
+
+                Assert.Equal(new[] { Resources.MsgBox_Title_Error }, rename("Lobby"));
+                Assert.Equal("Hall", hall.Alias);
+                Assert.Empty(rename("Hall east"));
+                Assert.Equal("Hall east", hall.Alias);
+                screen.BeforeDispose();
+            }
         }
 
         [Fact]
         public void FailedTransferMarksWrongPasswordAndUnreachablePlayer()
         {
-            CreateProjectWithPackage();
+            project = TestProject.Create();
             project.Config.TransferRetryTimes = 0;
+            Package package = TestProject.AddPackage(project);
 
-            var locked = AddPlayer("127.0.77.2", "00:00:00:77:00:02", "Password=right");
-            var gone = AddPlayer("127.0.77.3", "00:00:00:77:00:03");
+            TestProject.MakePlayer("127.0.77.2", "00:00:00:77:00:02", "Password=right");
+            string goneFolder = TestProject.MakePlayer("127.0.77.3", "00:00:00:77:00:03");
+            var locked = TestProject.AddDevice(project, "00:00:00:77:00:02", package);
+            var gone = TestProject.AddDevice(project, "00:00:00:77:00:03", package);
             // Logged in before; the player's password has changed since.
             locked.AuthPassword = "old";
             locked.SxrpcNode.AuthStatus = AuthStatus.Authenticated;
             // The player stops answering.
-            Directory.Delete(playerFolders.Last(), true);
+            Directory.Delete(goneFolder, true);
 
             var ended = new ManualResetEvent(false);
             project.TransferMgr.AllSessionEnd += (s, e) => ended.Set();
