@@ -7,6 +7,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using media_transporter2.DataStructure;
 using media_transporter2.GUI;
 using MvdsRpc;
@@ -87,6 +88,32 @@ namespace Tests
             Assert.False(nodeMgr.UpdateDevicesFromNewApply(path, packageMgr, new NodeInfoCollection()));
 
             Assert.Equal(new[] { "Lobby", "Hall" }, nodeMgr.Nodes.Select(n => n.Alias));
+        }
+
+        [Fact]
+        public void ListThatOnlyRenamesADeviceIsSavedWithTheProject()
+        {
+            string file;
+            using (Project project = TestProject.Create())
+            {
+                file = project.ProjectFilename;
+                project.NodeMgr.AddNode(new StbNodeInfo(lobby.MacAddr) { Alias = "Lobby" });
+                project.SaveToFile();
+                string path = WriteList("<Devices><DeviceList>" +
+                    "<Device><Id>1</Id><MACAddress>00:00:00:00:00:A1</MACAddress><Name>Foyer</Name><Password></Password></Device>" +
+                    "</DeviceList><GroupList></GroupList></Devices>");
+
+                // What the Transmit screen does with the file the companion announces.
+                using (var progress = new ProgressDialog())
+                {
+                    Assert.Equal(DialogResult.OK, progress.ShowDialog(null, project, path));
+                }
+            }
+
+            using (Project loaded = Project.LoadFromFile(file))
+            {
+                Assert.Equal("Foyer", loaded.NodeMgr.Nodes.Single().Alias);
+            }
         }
 
         [Fact]

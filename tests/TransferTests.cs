@@ -112,6 +112,22 @@ namespace Tests
             Assert.Equal("Main", node.TransferedPackageName);
         }
 
+        [Fact]
+        public void MonitorCommandOnAPlayerWithNoContentsEndsTheSession()
+        {
+            StbNodeInfo node = PrepareTransfer("64M");
+
+            // What the Monitor off button does; the player's storage holds no package.txt.
+            project.TransferMgr.ControlCEC(new[] { node }, "Standby");
+            for (DateTime until = DateTime.Now.AddSeconds(30); node.TransferState == StbTransferState.ControlMonitor && DateTime.Now < until; Thread.Sleep(50))
+            {
+            }
+
+            Assert.Equal(StbTransferState.Idle, node.TransferState);
+            Assert.Equal(StbNodeStatus.NoContents, node.Status);
+            Assert.Contains("MonitorPower=Standby", File.ReadAllLines(Path.Combine(TestProject.Players, Address, "state.ini")));
+        }
+
         public void Dispose()
         {
             project.Dispose();

@@ -1172,7 +1172,7 @@ namespace media_transporter2.DataStructure
         private void OnReadFileJob_FileNotFound(StbNodeInfo node)
         {
             // package.txtの読み出しに失敗したら、そのまま既存のパッケージ情報は消し、"コンテンツなし"で終了する
-            if (node.TransferState == StbTransferState.CheckStatus)
+            if (node.TransferState == StbTransferState.CheckStatus || node.TransferState == StbTransferState.ControlMonitor)
             {
                 this.ClearTransferedPackageInfo(node);
                 ReportTransferSessionEnd(node, StbNodeStatus.NoContents);

@@ -330,6 +330,11 @@ namespace media_transporter2.GUI
 			InitializeComponent();
 			// Only the designer's columns are shown, each bound through its DataPropertyName.
 			Device_List.AutoGenerateColumns = false;
+			// Every column is sorted by the header click handler, as the Status column is.
+			foreach (DataGridViewColumn column in Device_List.Columns)
+			{
+				column.SortMode = DataGridViewColumnSortMode.Programmatic;
+			}
 			Status_Col.Format = "{0:F0} %";
 			nodeTagFilterPopup = new NodeTagFilterPopup();
 			nodeTagFilterPopup.UpdateFilterCondition += nodeTagFilterPopup_UpdateFilterCondition;

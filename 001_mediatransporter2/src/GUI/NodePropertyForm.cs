@@ -335,12 +335,13 @@ namespace media_transporter2.GUI
         {
             var grid = (sender as DataGridView);
 
-            //必須チェック
-            if (e.RowIndex != grid.NewRowIndex && grid.IsCurrentCellDirty)
+            //必須チェック (Mono never marks the edited cell dirty, so the edit mode is tested)
+            if (e.RowIndex != grid.NewRowIndex && grid.IsCurrentCellInEditMode)
             {
                 // Rejected input cancels the edit, which restores the cell's previous value.
                 if (!_properties[e.RowIndex].Validate(e.FormattedValue as string))
                 {
+                    e.Cancel = true;
                     grid.CancelEdit();
                 }
             }
@@ -350,6 +351,14 @@ namespace media_transporter2.GUI
         {
             // No cell is current when the dialog opens.
             PropertyList.CurrentCell = null;
+            // The package row holds its combo cell before an edit starts: Mono edits the cell it began with.
+            int packageRow = _properties.FindIndex(p => p.ComboCell != null);
+            if (packageRow >= 0)
+            {
+                // It looks like the text cell until it is edited.
+                _comboBoxCell.DisplayStyle = DataGridViewComboBoxDisplayStyle.Nothing;
+                PropertyList[Value_Col.Index, packageRow] = _comboBoxCell;
+            }
         }
 
         private void PropertyList_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
@@ -375,10 +384,10 @@ namespace media_transporter2.GUI
                 e.Cancel = true;
                 return;
             }
-            if (target.ComboCell != null)
+            if (target.ComboCell != null && PropertyList[e.ColumnIndex, e.RowIndex] != target.ComboCell)
             {
-                // The one shared combo cell temporarily replaces the text cell and is seeded with
-                // the current value so the selection matches.
+                // Where it is not in place yet, the one shared combo cell replaces the text cell and
+                // is seeded with the current value so the selection matches.
                 PropertyList[e.ColumnIndex, e.RowIndex] = target.ComboCell;
                 target.ComboCell.Value = target.Value;
             }
@@ -388,11 +397,6 @@ namespace media_transporter2.GUI
 
         private void PropertyList_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
-            if(_properties[e.RowIndex].ComboCell != null) {
-                // Swap the combo cell back for a plain text cell so the shared combo cell can be
-                // reused on the next edit.
-                PropertyList[e.ColumnIndex, e.RowIndex] = new DataGridViewTextBoxCell();
-            }
             _editing = false;
         }
 

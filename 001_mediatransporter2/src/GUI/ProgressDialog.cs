@@ -37,10 +37,24 @@ namespace media_transporter2.GUI
         protected override void OnShown(EventArgs e)
         {
             base.OnShown(e);
-            // Draw the dialog before the work holds the UI thread.
-            Refresh();
+            // The work holds the UI thread: it starts once the dialog is drawn.
+            var start = new Timer { Interval = 100 };
+            start.Tick += delegate
+            {
+                start.Dispose();
+                Apply();
+            };
+            start.Start();
+        }
 
+        private void Apply()
+        {
             var applied = _project.NodeMgr.UpdateDevicesFromNewApply(_path, _project.PackageMgr, _project.LocalNodePool);
+            if (applied)
+            {
+                // Renamed devices, passwords and groups raise no record update: the list is saved here.
+                _project.SaveToFile();
+            }
             DialogResult = applied ? DialogResult.OK : DialogResult.Abort;
         }
 
