@@ -3,9 +3,12 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using media_transporter2.Converter;
 using media_transporter2.DataStructure;
 using media_transporter2.GUI;
+using media_transporter2.Properties;
 using MvdsRpc;
 using Xunit;
 
@@ -129,6 +132,59 @@ namespace Tests
 
                 project.NodeMgr.DetachPackageFromNode(mac, project.PackageMgr);
                 Assert.True(project.PackageMgr.Remove(package.Id, project.TimetableMgr));
+            }
+        }
+
+        [Fact]
+        public void TimetableListRenamesWithEnterAndAsksOnceBeforeLeavingAnEdit()
+        {
+            using (Project project = TestProject.Create())
+            {
+                var form = new Form();
+                var screen = new ScheduleCtrl(project);
+                var program = AddProgram(project);
+                AddTimetable(project, "Morning", program);
+                AddTimetable(project, "Evening", program);
+                form.Controls.Add(screen);
+                screen.BeforeEnterPanel();
+                form.Show();
+                var list = (CommonItemListView)screen.Controls.Find("CommonItemListView", true).First();
+                var grid = list.Controls.OfType<DataGridView>().Single();
+                var rename = list.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>().Single(b => b.Text == Resources.Button_Rename);
+                Func<string, MethodInfo> gridMethod = name => typeof(DataGridView).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance);
+                try
+                {
+                    rename.PerformClick();
+                    grid.EditingControl.Text = "Breakfast";
+                    // Enter commits the name, and the grid moves on to the next row.
+                    gridMethod("ProcessDialogKey").Invoke(grid, new object[] { Keys.Enter });
+                    Application.DoEvents();
+                    Assert.Equal(new[] { "Breakfast", "Evening" }, project.TimetableMgr.Select(t => t.Name));
+                    Assert.Equal(new[] { "Breakfast", "Evening" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[1].Value));
+
+                    // A timeline added to Evening, then a click on Breakfast answered Cancel.
+                    ((NumericUpDown)screen.Controls.Find("StartHour_Spinner", true).Single()).Value = 13;
+                    ((NumericUpDown)screen.Controls.Find("EndHour_Spinner", true).Single()).Value = 14;
+                    ((Button)screen.Controls.Find("button_addTimeline", true).Single()).PerformClick();
+                    Rectangle cell = grid.GetCellDisplayRectangle(1, 0, false);
+                    var click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + 5, cell.Y + 5, 0);
+                    var asked = MessageBoxes.Dismiss(() =>
+                    {
+                        gridMethod("OnMouseDown").Invoke(grid, new object[] { click });
+                        gridMethod("OnMouseUp").Invoke(grid, new object[] { click });
+                        Application.DoEvents();
+                    });
+
+                    Assert.Equal(new[] { Resources.MsgBox_Title_Confirm }, asked);
+                    // Evening stays the timetable being edited, its edit kept.
+                    Assert.Equal(project.TimetableMgr.Single(t => t.Name == "Evening").Id, list.SelectedId);
+                    Assert.Equal(new object[] { "", "*" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[2].Value));
+                }
+                finally
+                {
+                    // A list left with unsaved edits may ask while it is disposed.
+                    MessageBoxes.Dismiss(form.Dispose);
+                }
             }
         }
 
