@@ -21,8 +21,6 @@ namespace media_transporter2.GUI
 		{
 			Maximum = 100;
 			Mimimum = 0;
-			// The owner sorts the rows itself; the header only shows the sort glyph.
-			SortMode = DataGridViewColumnSortMode.Programmatic;
 		}
 
 		public override object Clone()

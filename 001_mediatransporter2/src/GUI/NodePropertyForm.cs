@@ -351,7 +351,8 @@ namespace media_transporter2.GUI
         {
             // No cell is current when the dialog opens.
             PropertyList.CurrentCell = null;
-            // The package row holds its combo cell before an edit starts: Mono edits the cell it began with.
+            // The package row holds its combo cell, bound to the row's value, before an edit starts:
+            // Mono edits the cell it began the edit with.
             int packageRow = _properties.FindIndex(p => p.ComboCell != null);
             if (packageRow >= 0)
             {
@@ -383,13 +384,6 @@ namespace media_transporter2.GUI
                 target.PopupDialog.Width = PropertyList.Columns[e.ColumnIndex].Width;
                 e.Cancel = true;
                 return;
-            }
-            if (target.ComboCell != null && PropertyList[e.ColumnIndex, e.RowIndex] != target.ComboCell)
-            {
-                // Where it is not in place yet, the one shared combo cell replaces the text cell and
-                // is seeded with the current value so the selection matches.
-                PropertyList[e.ColumnIndex, e.RowIndex] = target.ComboCell;
-                target.ComboCell.Value = target.Value;
             }
             // Only inline edits set _editing; popup and read-only rows return before this.
             _editing = true;
