@@ -104,6 +104,47 @@ namespace Tests
         }
 
         [Fact]
+        public void DevicePropertiesKeepThePackageUntilAnotherIsChosen()
+        {
+            project = TestProject.Create();
+            project.Config.AutoRefreshNodeStatus = false;
+            Package main = TestProject.AddPackage(project);
+            var other = new Package { Name = "Other" };
+            Assert.True(project.PackageMgr.Save(other, project.TimetableMgr));
+            var lobby = new StbNodeInfo(Mac("00:11:22:33:44:01"), "127.0.0.2") { Alias = "Lobby" };
+            project.NodeMgr.AddNode(lobby);
+            project.NodeMgr.AttachPackageToNode(lobby.MacAddr, main.Id, project.PackageMgr);
+
+            // Opens the package cell, picks the named entry (or none) and presses OK.
+            Action<string> choose = name =>
+            {
+                using (var form = new NodePropertyForm(lobby, project))
+                {
+                    form.Shown += (s, e) =>
+                    {
+                        var grid = (DataGridView)form.Controls["PropertyList"];
+                        grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>()
+                            .Single(row => (string)row.Cells[0].Value == Resources.Node_Property_Package).Cells[1];
+                        grid.BeginEdit(true);
+                        var combo = (ComboBox)grid.EditingControl;
+                        if (name != null)
+                        {
+                            combo.SelectedIndex = combo.FindStringExact(name);
+                        }
+                        grid.EndEdit();
+                        ((Button)form.Controls["CloseBtn"]).PerformClick();
+                    };
+                    form.ShowDialog();
+                }
+            };
+
+            choose(null);
+            Assert.Equal(main.Id, lobby.AttachedPackageId);
+            choose("Other");
+            Assert.Equal(other.Id, lobby.AttachedPackageId);
+        }
+
+        [Fact]
         public void FailedTransferMarksWrongPasswordAndUnreachablePlayer()
         {
             project = TestProject.Create();

@@ -171,7 +171,7 @@ namespace media_transporter2.GUI
             // 
             // FileColumn
             // 
-            this.FileColumn.Text = Resources.ProgramCtrl_ListViewColumns_FileName;
+            this.FileColumn.Text = Resources.ProgramCtrl_ListViewColumns_FilePath;
             this.FileColumn.Width = 250;
             // 
             // StateColumn
@@ -181,7 +181,7 @@ namespace media_transporter2.GUI
             // 
             // HintColumn
             // 
-            this.HintColumn.Text = "";
+            this.HintColumn.Text = Resources.RegistCheckFail_HintColumn;
             this.HintColumn.Width = 150;
             // 
             // OK_Btn

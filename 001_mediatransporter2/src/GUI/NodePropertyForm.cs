@@ -452,7 +452,9 @@ namespace media_transporter2.GUI
             var textBox = e.Control as TextBox;
             if (textBox == null)
             {
-                // The combo-box row's editor is not a TextBox and needs no masking.
+                // The combo-box row's editor is not a TextBox and needs no masking. It opens on the
+                // row's value: Mono selects it only for a cell without a data source.
+                ((ComboBox)e.Control).SelectedValue = display.Value;
                 return;
             }
             if (display.UsePasswordBox)

@@ -2280,6 +2280,12 @@ namespace media_transporter2.Properties {
             }
         }
         
+        internal static string RegistCheckFail_HintColumn {
+            get {
+                return ResourceManager.GetString("RegistCheckFail_HintColumn", resourceCulture);
+            }
+        }
+        
         internal static string RegistCheckFail_Message {
             get {
                 return ResourceManager.GetString("RegistCheckFail_Message", resourceCulture);
