@@ -95,6 +95,7 @@ namespace media_transporter2.Converter.ConvertJob
         {
             // The work runs on a thread-pool thread, so both events are raised off the calling
             // thread.
+            _cancel = false;
             ThreadPool.QueueUserWorkItem(new WaitCallback(EncodeStart));
             _running = true;
         }
@@ -157,6 +158,13 @@ namespace media_transporter2.Converter.ConvertJob
                 return;
             }
 
+            if (_cancel)
+            {
+                Process_Complete(EncodeState.Canceled, 0, _contentsFile);
+                _running = false;
+                return;
+            }
+
             _encodeProcess.Start();
             StreamReader reader = _encodeProcess.StandardOutput;
 
@@ -208,9 +216,6 @@ namespace media_transporter2.Converter.ConvertJob
 
         protected bool Set_x5cEncodeProcessInfo()
         {
-            // Cancel is cleared here, after the preparatory step of subclasses has already run.
-            _cancel = false;
-
             string exePath = ConvertContentsFileManager.Get_SDKPath();
             if(exePath == null)
                 return false;
