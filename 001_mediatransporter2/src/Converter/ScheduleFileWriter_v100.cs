@@ -20,9 +20,9 @@ namespace media_transporter2.Converter
 
             // カレンダー部作成
             var cal = new StringBuilder();
-            // The file is opened to append, so an existing 000000.x5s gains text after its old
+            // The file is opened to overwrite, so an existing 000000.x5s loses its old
             // content.
-            using (var writer = new StreamWriter(filePath, true))
+            using (var writer = new StreamWriter(filePath, false))
             {
                 // カレンダー部の作成
                 // 特殊パターンから処理していく
