@@ -168,13 +168,18 @@ namespace media_transporter2.DataStructure
         }
 
         /// <summary>
-        /// Detaches every item in every playlist, including disabled layers, whereas
-        /// AddReferenceTarget attaches only enabled layers; returns the number of detach calls.
+        /// Detaches only items on enabled layers, matching what AddReferenceTarget attaches;
+        /// returns the number of detach calls.
         /// </summary>
         protected int RemoveReferenceTarget ( int id, ContentsFileManager cfm )
         {
             int num = 0;
-            foreach( Playlist pls in Programs[id].Playlists ) {
+            ContentsProgram prg = Programs[id];
+            for( int i = 0; i < ScreenLayout.NumberOfLayers; i++ ) {
+                Playlist pls = prg.Playlists[i];
+                if( ( prg.Layout.Layers[i].Enabled == false ) || ( pls == null ) ) {
+                    continue;
+                }
                 foreach( ContentsMap cmap in pls.Items ) {
                     cfm.DetachContents( cmap.ContentsId );
                     num++;
