@@ -54,7 +54,7 @@ namespace media_transporter2.DataStructure
                         ConvertJob newJob = null;
 
                         SourceFile file = _contentsFileMgr.GetSourceFile(contents.SourceFileId);
-                        // A type not listed here leaves newJob null, and that null is still added
+                        // A type not listed here leaves newJob null, and that null is not added
                         // to the queue.
                         switch (file.Type)
                         {
@@ -80,7 +80,10 @@ namespace media_transporter2.DataStructure
                                 newJob = new PowerpointConvertJob(file, contents, priority, _config, _projectDirectory);
                                 break;
                         }
-                        _jobList.Add(newJob);
+                        if (newJob != null)
+                        {
+                            _jobList.Add(newJob);
+                        }
                     }
                 }
             }
@@ -195,6 +198,7 @@ namespace media_transporter2.DataStructure
                 _contentsFileMgr.SetContentsEncodeState(_currentJob._contentsFile.Id, EncodeState.Canceled, 0);
             }
             _currentJob.EncodeStop();
+            _processing = false;
         }
 
         #region ProgressUpdateEvent
