@@ -379,7 +379,7 @@ namespace media_transporter2.DataStructure
                 stbNodeInfo.SxrpcNode = nodeInfo;
             }
 
-            nodeInfo.AuthPassword = stbNodeInfo.AuthPassword;
+            stbNodeInfo.SxrpcNode.AuthPassword = stbNodeInfo.AuthPassword;
         }
 
         /// <summary>
@@ -415,7 +415,7 @@ namespace media_transporter2.DataStructure
 
                 DevicesXml xml = null;
 
-                using (FileStream fs = new FileStream(filePath, FileMode.Open))
+                using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     byte[] data = new byte[fs.Length];
 
@@ -437,6 +437,7 @@ namespace media_transporter2.DataStructure
 
                 List<DeviceTag> newDevices = xml.DeviceList;
                 List<DeviceGroupTag> newGroups = xml.GroupList;
+                var deviceMap = xml.DeviceList.ToDictionary(device => device.Id, device => new MacAddress(device.MACAddress));
                 // Snapshots are needed because RemoveNode and RemoveTag change the live
                 // collections inside the loops.
                 StbNodeInfo[] oldNodes = nodes.ToArray();
@@ -486,7 +487,6 @@ namespace media_transporter2.DataStructure
                 }
 
                 //新規タグを作成
-                var deviceMap = xml.DeviceList.ToDictionary(device => device.Id, device => new MacAddress(device.MACAddress));
                 // The ToDictionary above throws on duplicate device Ids, which ends the import
                 // with false. All maps, including ones added by hand, are rebuilt from group
                 // membership.
