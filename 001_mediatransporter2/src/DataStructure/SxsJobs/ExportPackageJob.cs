@@ -47,6 +47,7 @@ namespace media_transporter2.DataStructure.SxsJobs
 
             // 全てのコンテンツを書き出したあとこのフラグを立てる。
             bool isAllContentsExported = false;
+            bool isInterrupted = false;
 
             // write transaction lock
             p.LockExportProcess(-1);
@@ -65,9 +66,10 @@ namespace media_transporter2.DataStructure.SxsJobs
                         if (Settings.Default.VerifyContentsFileHashBeforeTransfer
                             || Settings.Default.VerifyContentsFileHashAfterTransfer)
                         {
-                            // A cancel during hashing also returns false here, so the job reports
-                            // broken package after having already reported interrupt.
+                            // A cancel during hashing also returns false here, after the
+                            // interrupt has already been reported.
                             isAllContentsExported = CalculateLocalFileHashForTransferPackage(p);
+                            isInterrupted = !isAllContentsExported;
                         }
                     }
                 }
@@ -87,6 +89,9 @@ namespace media_transporter2.DataStructure.SxsJobs
 
             if (!isAllContentsExported)
             {
+                if (isInterrupted)
+                    return;
+
                 // error
                 this.OnJobCompleteEventHandler(
                     new SxsJobEventArgs(SxRpcResultCode.PACKAGE_IS_BROKEN, this)
