@@ -184,7 +184,7 @@ namespace media_transporter2.DataStructure
                 int id = updatedTtbl.Id;
 
                 // 更新対象データの存在確認
-                int index = Timetables.IndexOf(Timetables[id]);
+                int index = Timetables.Contains(id) ? Timetables.IndexOf(Timetables[id]) : -1;
                 if (index == -1)
                 {
                     DebugString.DebugMessage("102");
