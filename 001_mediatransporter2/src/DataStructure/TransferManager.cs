@@ -243,7 +243,7 @@ namespace media_transporter2.DataStructure
                 if (!StbNodeInfo.CheckIsEmodel(node.Model))
                 {
                     this.ClearTransferedPackageInfo(node);
-                    this.ReportTransferSessionEnd(node, StbNodeStatus.ErrUnsupportDevice);
+                    this.ReportUncountedSessionEnd(node, StbNodeStatus.ErrUnsupportDevice);
                     continue;
                 }
 
@@ -259,12 +259,12 @@ namespace media_transporter2.DataStructure
 
                     case NodeCompatibilityState.NotSupport:
                         this.ClearTransferedPackageInfo(node);
-                        this.ReportTransferSessionEnd(node, StbNodeStatus.ErrUnsupportDevice);
+                        this.ReportUncountedSessionEnd(node, StbNodeStatus.ErrUnsupportDevice);
                         continue;
 
                     case NodeCompatibilityState.OldFirmware:
                         this.ClearTransferedPackageInfo(node);
-                        this.ReportTransferSessionEnd(node, StbNodeStatus.ErrOldFirmware);
+                        this.ReportUncountedSessionEnd(node, StbNodeStatus.ErrOldFirmware);
                         continue;
 
                     case NodeCompatibilityState.TransferUnsupported:
@@ -280,6 +280,13 @@ namespace media_transporter2.DataStructure
             }
 
             return startCount;
+        }
+
+        private void ReportUncountedSessionEnd(StbNodeInfo node, StbNodeStatus newStatus)
+        {
+            node.Status = newStatus;
+            node.TransferState = StbTransferState.Idle;
+            OnTransferProgressUpdate(node.MacAddr);
         }
 
         private void StartTimeSync(StbNodeInfo node)
@@ -574,7 +581,6 @@ namespace media_transporter2.DataStructure
                             {
                                 // ファイル整合性が確認できないので、即座に打ち切り
                                 scheduler.RemoveLinkedJobs(sxrpcJob);
-                                ReportTransferSessionEnd(node, StbNodeStatus.ErrVerifyFailure);
                             }
 
                             break;
