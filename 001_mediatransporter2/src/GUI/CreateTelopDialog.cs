@@ -356,7 +356,7 @@ namespace media_transporter2.GUI
                 textBox_telopname.Text = replacedString;
             }
 
-            button_ok.Enabled = telopDataTextbox.TextLength > 0 && textBox_telopname.TextLength > 0 && _selectedCollectFont;
+            button_ok.Enabled = telopDataTextbox.TextLength > 0 && textBox_telopname.TextLength > 0 && _selectedCollectFont && -1 != comboBox_font.SelectedIndex;
         }
 
         private void telopDataTextbox_TextChanged(object sender, EventArgs e)
