@@ -73,6 +73,12 @@ namespace media_transporter2.GUI
         /// </summary>
         void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // A close during gathering leaves the thumbnails to be released here.
+            if (_myBgWorker.CancellationPending)
+            {
+                Dialog_ProgramPreview_FormClosed(this, null);
+                return;
+            }
             SetLayerPanel();
             this.Text = _myProgram.Name;
         }
@@ -132,6 +138,11 @@ namespace media_transporter2.GUI
             int cnt = layout.Layers.Count();
             for (int i = 0; i < cnt; i++)
             {
+                if (_myBgWorker.CancellationPending)
+                {
+                    e.Cancel = true;
+                    return;
+                }
                 ContentsLayer layer = layout.Layers[i];
 
                 // Disabled layers and any layer whose flags include Audio get no picture box.
@@ -312,6 +323,7 @@ namespace media_transporter2.GUI
                 _myBgWorker.IsBusy)
             {
                 _myBgWorker.CancelAsync();
+                return;
             }
 
             // Disposes the thumbnail and picture box created for each layer.
