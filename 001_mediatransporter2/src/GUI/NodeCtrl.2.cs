@@ -1542,7 +1542,7 @@ namespace media_transporter2.GUI
             // 本来の描画サイズに合わせる
             int paddingHorizontal = (int)((icon.Size.Width * DpiHelper.DpiScale) + (int)(10 * DpiHelper.DpiScale));
             var cellArea = new Size(ndvcell.Size.Width - paddingHorizontal, ndvcell.Size.Height);
-            var b = new Bitmap(cellArea.Width, cellArea.Height);
+            var b = new Bitmap(Math.Max(1, cellArea.Width), cellArea.Height);
             var g = Graphics.FromImage(b);
             if (g == null)
             {
