@@ -87,6 +87,7 @@ namespace media_transporter2.GUI.NodePage.AddNodeWizard
 
             // Blank lines and CRLF pairs are dropped, so the job count equals the number of
             // non-empty lines; for "a\r\n\r\nb" that is 2.
+            collectionForVerify = new NodeInfoCollection();
             string[] ipList = listPage.StaticHostList.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (var ip in ipList)
             {
