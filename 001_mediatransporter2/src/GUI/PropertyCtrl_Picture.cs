@@ -36,7 +36,7 @@ namespace media_transporter2.GUI
                 cm.PlaybackTime = 10;
             }
 
-            Playtime_Numeric.Value = cm.PlaybackTime;
+            Playtime_Numeric.Value = System.Math.Min(cm.PlaybackTime, Playtime_Numeric.Maximum);
         }
 
         protected override void Dispose(bool disposing)
