@@ -77,6 +77,7 @@ namespace media_transporter2.GUI
             }
 
             Time_CBox.Checked = true;
+            Playtime_Numeric.Enabled = Time_CBox.Enabled;
             Playtime_Numeric.Value = contents.PlaybackTime;
         }
 
