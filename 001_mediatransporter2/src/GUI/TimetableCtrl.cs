@@ -239,6 +239,8 @@ namespace media_transporter2.GUI
       {
          if (_current == null)
          {
+            TimelineDelete_Btn.Enabled = false;
+            TimelineEntry_Btn.Enabled = false;
             return;
          }
 
@@ -1100,7 +1102,7 @@ namespace media_transporter2.GUI
       /// </summary>
       private void TimelineDelete_Btn_Click(object sender, EventArgs e)
       {
-         if (_current.Timelines.Count == 0)
+         if (_current == null || _current.Timelines.Count == 0)
             return;
 
          // After removal the previous timeline becomes selected. Removing the first one leaves
