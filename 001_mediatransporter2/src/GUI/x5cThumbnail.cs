@@ -136,6 +136,12 @@ namespace media_transporter2.GUI
             wdpMS.SetLength(0);
 
             // Wdpヘッダ書き出し
+            if (wmpHeaderBinary == null)
+            {
+                wdpMS.Dispose();
+                bmpMS.Dispose();
+                return null;
+            }
             wdpMS.Write(wmpHeaderBinary, 0, wmpHeaderBinary.Length);
 
             // Any exception from seeking, reading or decoding leaves ret null, so the caller gets
@@ -198,7 +204,10 @@ namespace media_transporter2.GUI
 
                 // バッファを参照するImageオブジェクトを作成//
                 bmpMS.Seek(0, SeekOrigin.Begin);
-                ret = new System.Drawing.Bitmap(bmpMS);
+                using (var tmp = new System.Drawing.Bitmap(bmpMS))
+                {
+                    ret = new System.Drawing.Bitmap(tmp);
+                }
             }
             catch (Exception)
             {
@@ -208,10 +217,6 @@ namespace media_transporter2.GUI
             {
                 wdpMS.Dispose();
                 bmpMS.Dispose();
-                if (x5cf != null)
-                {
-                    x5cf.Close();
-                }
             }
     
             return ret;
