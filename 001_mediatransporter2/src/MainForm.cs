@@ -723,15 +723,18 @@ namespace media_transporter2
 					break;
 
 				case System.Windows.Forms.Keys.F7:
-					this.NavigationButtonClick(this.ProgramButton, new EventArgs());
+					if (this.ProgramButton.Enabled)
+						this.NavigationButtonClick(this.ProgramButton, new EventArgs());
 					break;
 
 				case System.Windows.Forms.Keys.F8:
-					this.NavigationButtonClick(this.ScheduleButton, new EventArgs());
+					if (this.ScheduleButton.Enabled)
+						this.NavigationButtonClick(this.ScheduleButton, new EventArgs());
 					break;
 
 				case System.Windows.Forms.Keys.F9:
-					this.NavigationButtonClick(this.TransmitButton, new EventArgs());
+					if (this.TransmitButton.Enabled)
+						this.NavigationButtonClick(this.TransmitButton, new EventArgs());
 					break;
 
 				default:
