@@ -26,9 +26,11 @@ namespace Shell32 {
         /// Method order and DispIds must follow the shell's vtable; the slots skipped here are
         /// unused, so do not reorder these members.
         /// </summary>
+        void _VtblGap1_4();
         [DispId(0x60020005), MethodImpl(MethodImplOptions.InternalCall)]
         [return: MarshalAs(UnmanagedType.Interface)]
         FolderItem ParseName([In, MarshalAs(UnmanagedType.BStr)] string bName);
+        void _VtblGap2_3();
         [DispId(0x60020009), MethodImpl(MethodImplOptions.InternalCall)]
         [return: MarshalAs(UnmanagedType.BStr)]
         string GetDetailsOf([In, MarshalAs(UnmanagedType.Struct)] object vItem, [In] int iColumn);
