@@ -79,12 +79,13 @@ namespace PptConv
 
 
                 Console.WriteLine("PowerPoint is creating video file. Please wait..");
-                // Polls once a second; a Queued status ends the loop just like Done or Failed, so
-                // only InProgress keeps waiting.
+                // Polls once a second; Queued and InProgress keep waiting, while Done or Failed
+                // ends the loop.
                 do
                 {
                     System.Threading.Thread.Sleep(1000);
-                } while (pptPres.CreateVideoStatus == PpMediaTaskStatus.ppMediaTaskStatusInProgress);
+                } while (pptPres.CreateVideoStatus == PpMediaTaskStatus.ppMediaTaskStatusInProgress
+                      || pptPres.CreateVideoStatus == PpMediaTaskStatus.ppMediaTaskStatusQueued);
 
                 /* close source PPT file */
                 PpMediaTaskStatus result = pptPres.CreateVideoStatus;
