@@ -1814,7 +1814,7 @@ namespace media_transporter2.GUI
             // テキスト表示幅を取得（文字色・フォントを渡す。）
             Size textDraw = new Size(cell.Size.Width - iconWidth, cell.Size.Height);
             // The bitmap exists only to obtain a Graphics for MeasureString.
-            Bitmap temp = new Bitmap(textDraw.Width, textDraw.Height);
+            Bitmap temp = new Bitmap(Math.Max(1, textDraw.Width), textDraw.Height);
             Graphics graphic = Graphics.FromImage(temp);
             if (graphic == null)
             {
