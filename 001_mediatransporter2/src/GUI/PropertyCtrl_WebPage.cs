@@ -54,12 +54,13 @@ namespace media_transporter2.GUI
         private void SetValue(ContentsMap cm , SourceFile src)
         {
             // The default of 10 is also written back into the caller's ContentsMap. Assigning a
-            // value below the spinner's minimum of 1, or above File_MaximumTime, would throw.
+            // value below the spinner's minimum of 1 would throw; one above File_MaximumTime is
+            // shown as that maximum.
             if (cm.PlaybackTime <= 0)
             {
                 cm.PlaybackTime = 10;
             }
-            Playtime_Numeric.Value = cm.PlaybackTime;
+            Playtime_Numeric.Value = System.Math.Min(cm.PlaybackTime, Playtime_Numeric.Maximum);
 
             // For any other source, the checkbox and the interval spinner keep the state the
             // designer gave them.
