@@ -267,8 +267,7 @@ namespace media_transporter2.DataStructure
 
                 // 更新
                 id = updatedPrg.Id;
-                // Programs[id] throws for an unknown id, so the -1 branch is only a fallback.
-                int idx = Programs.IndexOf( Programs[id] );
+                int idx = Programs.Contains( id ) ? Programs.IndexOf( Programs[id] ) : -1;
                 if( idx == -1 ) {
                     return false;
                 }
