@@ -158,7 +158,7 @@ namespace media_transporter2.DataStructure
 			// for existing package
 			id = updatedPkg.Id;
 
-			int idx = this.Packages.IndexOf(this.Packages[id]);
+			int idx = this.Packages.Contains(id) ? this.Packages.IndexOf(this.Packages[id]) : -1;
 			if (idx == -1)
 				return false;
 
