@@ -72,6 +72,25 @@ namespace Tests
         }
 
         [Fact]
+        public void AMultiLayerPlayerAfterAQueuedOneLeavesTheCountToTheTransfer()
+        {
+            StbNodeInfo node = PrepareTransfer("64M");
+            TestProject.MakePlayer("127.0.0.3", "00:11:22:33:44:03", "MultiLayer=1");
+            StbNodeInfo multiLayer = TestProject.AddDevice(project, "00:11:22:33:44:03", package);
+            SessionEndEventArgs result = null;
+            var ended = new ManualResetEvent(false);
+            project.TransferMgr.AllSessionEnd += (sender, e) => { result = e; ended.Set(); };
+
+            Assert.Equal(1, project.TransferMgr.StartTransfer(new[] { node, multiLayer }));
+
+            Assert.True(ended.WaitOne(30000), "the transfer did not end");
+            Assert.Equal(StbNodeStatus.ErrUnsupportDevice, multiLayer.Status);
+            Assert.Equal(StbNodeStatus.Complete, node.Status);
+            Assert.Equal(1, result.NumSucceed);
+            Assert.Equal(0, result.NumFailed);
+        }
+
+        [Fact]
         public void StopCancelsATransferWaitingForItsWindow()
         {
             StbNodeInfo node = PrepareTransfer("64M");
