@@ -155,6 +155,10 @@ namespace Tests
 
                 Assert.Equal(EncodeState.Canceled, contents.State);
                 Assert.Contains(contents, project.ContentsFileMgr.GetEncodeRequiredFiles());
+
+                // A file added after the stop starts the queue again.
+                server.Stop();
+                Assert.Equal(EncodeState.Encoded, Convert(project, AddPicture(project)).State);
             }
         }
     }
