@@ -168,13 +168,18 @@ namespace media_transporter2.DataStructure
         }
 
         /// <summary>
-        /// Detaches every item in every playlist, including disabled layers, whereas
-        /// AddReferenceTarget attaches only enabled layers; returns the number of detach calls.
+        /// Detaches only items on enabled layers, matching what AddReferenceTarget attaches;
+        /// returns the number of detach calls.
         /// </summary>
         protected int RemoveReferenceTarget ( int id, ContentsFileManager cfm )
         {
             int num = 0;
-            foreach( Playlist pls in Programs[id].Playlists ) {
+            ContentsProgram prg = Programs[id];
+            for( int i = 0; i < ScreenLayout.NumberOfLayers; i++ ) {
+                Playlist pls = prg.Playlists[i];
+                if( ( prg.Layout.Layers[i].Enabled == false ) || ( pls == null ) ) {
+                    continue;
+                }
                 foreach( ContentsMap cmap in pls.Items ) {
                     cfm.DetachContents( cmap.ContentsId );
                     num++;
@@ -262,8 +267,7 @@ namespace media_transporter2.DataStructure
 
                 // 更新
                 id = updatedPrg.Id;
-                // Programs[id] throws for an unknown id, so the -1 branch is only a fallback.
-                int idx = Programs.IndexOf( Programs[id] );
+                int idx = Programs.Contains( id ) ? Programs.IndexOf( Programs[id] ) : -1;
                 if( idx == -1 ) {
                     return false;
                 }
