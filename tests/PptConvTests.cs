@@ -6,7 +6,7 @@ namespace Tests
 {
     public class PptConvTests
     {
-        static readonly string PptConvDir = Path.Combine(RepoPaths.Root, "002_Microsoft", "bin", "Debug");
+        static readonly string PptConvDir = Path.Combine(RepoPaths.Root, "PptConv", "bin", "Debug");
 
         static int RunPptConv(string arguments, out string output)
         {
