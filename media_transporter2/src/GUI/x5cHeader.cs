@@ -222,7 +222,7 @@ namespace media_transporter2.GUI
         /// </summary>
         /// <param name="buf">配列</param>
         /// <param name="length">書き込む長さ</param>
-        public void WriteBinary(byte[] buf, long length)
+        public void ReadBinary(byte[] buf, long length)
         {
             // Copies length bytes from the current position into the start of buf, so buf must
             // hold at least length bytes.

@@ -85,7 +85,7 @@ namespace media_transporter2.GUI
             x5cf.SeekToOffset(0x1c);
 
             byte[] buff = new byte[4];
-            x5cf.WriteBinary(buff, 4);
+            x5cf.ReadBinary(buff, 4);
             return MvdsRpc.BinaryDataset.Byte2DwordBE(buff, 0);
         }
 
@@ -109,7 +109,7 @@ namespace media_transporter2.GUI
             // 番目秒のアドレスを取得
             x5cf.SeekToOffset(sum);  
             byte[] buff = new byte[4];
-            x5cf.WriteBinary(buff, 4);
+            x5cf.ReadBinary(buff, 4);
             offset = MvdsRpc.BinaryDataset.Byte2DwordBE(buff,0);
 
             // 該当アドレスに移動
