@@ -202,9 +202,6 @@ namespace media_transporter2.Converter.ConvertJob
             }
             else
             {
-                EncodeState state = 
-                    ConvertContentsFileManager.ConvertEncodeStateFromSdkResult((uint)resultInt);
-
                 Process_Complete(
                     EncodeState.Canceled,
                     0,
