@@ -625,13 +625,13 @@ namespace media_transporter2
 
 			string tmpName = name;
 
-			int isOver = StringChecker.Get_OverNum(name, ConvertStatusLabel.Font, new System.Drawing.Size(200, 18));
+			int overNum = StringChecker.Get_OverNum(name, ConvertStatusLabel.Font, new System.Drawing.Size(200, 18));
 
-			if (isOver > 0)
+			if (overNum > 0)
 			{
-				// Drops isOver + 1 characters and adds "...", so the name fits a 200x18 box. For a
-				// 30-character name with isOver 5, 24 characters remain before the "...".
-				tmpName = name.Substring(0, name.Length - isOver - 1);
+				// Drops overNum + 1 characters and adds "...", so the name fits a 200x18 box. For a
+				// 30-character name with overNum 5, 24 characters remain before the "...".
+				tmpName = name.Substring(0, name.Length - overNum - 1);
 				tmpName = tmpName + "...";
 			}
 

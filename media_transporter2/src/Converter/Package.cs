@@ -58,16 +58,16 @@ namespace media_transporter2.Converter
 			Version = reader.GetInt(SectionName, "Version", 0);
 			Name = reader.GetString(SectionName, "Name");
 		
-			string I;
-			if(reader.GetString(SectionName, "Timestamp", out I))
-				DateTime.TryParse(I, out Timestamp);
+			string value;
+			if(reader.GetString(SectionName, "Timestamp", out value))
+				DateTime.TryParse(value, out Timestamp);
 		
 			Generator = reader.GetString(SectionName, "Generator");
 		
 			Id = reader.GetInt(SectionName, "ID", 0);
 
-			if(reader.GetString(SectionName, "ProjectID", out I))
-				System.Guid.TryParse(I, out ProjectId);
+			if(reader.GetString(SectionName, "ProjectID", out value))
+				System.Guid.TryParse(value, out ProjectId);
 		}
 
 		/// <summary>

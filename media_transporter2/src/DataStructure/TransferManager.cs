@@ -308,10 +308,10 @@ namespace media_transporter2.DataStructure
             if (transferTimeEnabled && !this.transferTimeP.IsInTimePeriod())
             {
                 // 転送時刻の範囲外であれば、次回の範囲開始時刻に指定実行したいのでスケジューリング
-                DateTime nextStats = this.transferTimeP.GetNextStartDateTime();
+                DateTime nextStart = this.transferTimeP.GetNextStartDateTime();
                 // Outside the allowed period, only the head of the chain is given the next period
                 // start.
-                jobs[0].SetSchedule(nextStats);
+                jobs[0].SetSchedule(nextStart);
             }
 
             if (this.cancelOrder)
@@ -789,8 +789,8 @@ namespace media_transporter2.DataStructure
             if (transferTimeEnabled && !this.transferTimeP.IsInTimePeriod())
             {
                 // 転送時刻の範囲外であれば、次回の範囲開始時刻にコマンド実行するパケットをスケジューリングする
-                DateTime nextStats = this.transferTimeP.GetNextStartDateTime();
-                getStrJob.SetSchedule(nextStats);
+                DateTime nextStart = this.transferTimeP.GetNextStartDateTime();
+                getStrJob.SetSchedule(nextStart);
             }
 
             // substep 1-3. query existing contents

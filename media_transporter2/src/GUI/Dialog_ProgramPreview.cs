@@ -19,7 +19,7 @@ namespace media_transporter2.GUI
         private ContentsProgram _myProgram;
         private List<ThumbnailLayout> _layoutList;
         private BackgroundWorker _myBgWorker;
-        private int _value;
+        private int _scaleDivisor;
         private IContainer components;
 
         public Dialog_ProgramPreview(Project project, ContentsProgram program)
@@ -43,18 +43,18 @@ namespace media_transporter2.GUI
             // 360x640 client area.
             if (pWidth == 1920 || pHeight == 1920)
             {
-                _value = 3;
+                _scaleDivisor = 3;
             }
             else if (pWidth == 1280 || pHeight == 1280)
             {
-                _value = 2;
+                _scaleDivisor = 2;
             }
             else
             {
-                _value = 4;
+                _scaleDivisor = 4;
             }
             // Integer division truncates, so a 1366-wide layout at a quarter gives 341.
-            this.ClientSize = new Size(_myProgram.Layout.Width / _value, _myProgram.Layout.Height / _value);
+            this.ClientSize = new Size(_myProgram.Layout.Width / _scaleDivisor, _myProgram.Layout.Height / _scaleDivisor);
         }
 
         private void Dialog_ProgramPreview_Load(object sender, EventArgs e)
@@ -161,10 +161,10 @@ namespace media_transporter2.GUI
                 // Ceiling rounding: a layer starting at 1000 on a third-scale layout is placed at
                 // 334, and sizes round up, so a layer can reach one pixel past the truncated
                 // client size.
-                a = Math.Ceiling((decimal)layer.Width / (decimal)_value);
-                b = Math.Ceiling((decimal)layer.Height / (decimal)_value);
-                x = Math.Ceiling((decimal)layer.StartPosX / (decimal)_value);
-                y = Math.Ceiling((decimal)layer.StartPosY / (decimal)_value);
+                a = Math.Ceiling((decimal)layer.Width / (decimal)_scaleDivisor);
+                b = Math.Ceiling((decimal)layer.Height / (decimal)_scaleDivisor);
+                x = Math.Ceiling((decimal)layer.StartPosX / (decimal)_scaleDivisor);
+                y = Math.Ceiling((decimal)layer.StartPosY / (decimal)_scaleDivisor);
                 tl.layerSize = new Size((int)a, (int)b);
                 tl.layerPosition = new Point((int)x, (int)y);
 

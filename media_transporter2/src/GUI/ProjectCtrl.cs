@@ -383,7 +383,7 @@ namespace media_transporter2.GUI
             // Cleared first so a rebuild does not stack duplicate labels.
             History_Panel.Controls.Clear();
 
-            int test1 = 0;
+            int top = 0;
             int j = 0;
 
             // Walks backwards so the newest entry appears at the top.
@@ -396,12 +396,12 @@ namespace media_transporter2.GUI
                 label.MouseClick += label_MouseClick;
                 // パネルにコントロールを配置
                 History_Panel.Controls.Add(label);
-                label.Location = new System.Drawing.Point(0, test1);
+                label.Location = new System.Drawing.Point(0, top);
                 label.Width = Math.Min(History_Panel.Width, TextRenderer.MeasureText(hs, label.Font).Width);
                 label.AutoSize = true;
-                // test1 is the running top edge, so each label sits directly below the previous
+                // top is the running top edge, so each label sits directly below the previous
                 // one.
-                test1 += label.Height;
+                top += label.Height;
 
                 // Only the first five labels, the newest, get a tooltip. The history is capped at
                 // 5, so every label gets one.

@@ -90,7 +90,7 @@ namespace media_transporter2.GUI
 
             // A full table starts out as over the limit unless the new range covers an existing
             // timeline, which then gets removed.
-            bool isInside = (targetTbl.Timelines.Count() >= Settings.Default.TimelineMaxNum) ? true : false;
+            bool isFull = targetTbl.Timelines.Count() >= Settings.Default.TimelineMaxNum;
 
             for (int j = 0; j < targetTbl.Timelines.Count; j++)
             {
@@ -104,13 +104,13 @@ namespace media_transporter2.GUI
                 }
 
                 if (StartTime.ToSerialTime() <= targetTbl.Timelines[j].StartTime.ToSerialTime() && EndTime.ToSerialTime() >= targetTbl.Timelines[j].EndTime.ToSerialTime())
-                    isInside = false;
+                    isFull = false;
 
                 // 上書き予定のタイムラインと重なっている部分を削除する
                 // ・参照先のタイムラインの開始時間が、上書き予定の開始時刻と終了時刻時間の間
                 // ・参照先のタイムラインの終了時間が、上書き予定の開始時刻と終了時刻の間
                 // ・参照先のタイムラインが、上書き予定のタイムラインを完全に含んでいるとき
-                if (isInside == false && (StartTime.ToSerialTime() >= targetTbl.Timelines[j].StartTime.ToSerialTime() && StartTime.ToSerialTime() < targetTbl.Timelines[j].EndTime.ToSerialTime()
+                if (isFull == false && (StartTime.ToSerialTime() >= targetTbl.Timelines[j].StartTime.ToSerialTime() && StartTime.ToSerialTime() < targetTbl.Timelines[j].EndTime.ToSerialTime()
                                   || EndTime.ToSerialTime() > targetTbl.Timelines[j].StartTime.ToSerialTime() && EndTime.ToSerialTime() <= targetTbl.Timelines[j].EndTime.ToSerialTime()
                                   || StartTime.ToSerialTime() <= targetTbl.Timelines[j].StartTime.ToSerialTime() && EndTime.ToSerialTime() >= targetTbl.Timelines[j].EndTime.ToSerialTime()))
                 {
@@ -129,7 +129,7 @@ namespace media_transporter2.GUI
                 }
             }
 
-            if (isInside)
+            if (isFull)
             {
                 System.Windows.Forms.MessageBox.Show(string.Format(Resources.Timetable_Timeline_Limit_Format, Settings.Default.TimelineMaxNum)
                                                     , Resources.MsgBox_Title_Confirm

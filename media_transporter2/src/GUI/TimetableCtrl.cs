@@ -685,7 +685,7 @@ namespace media_transporter2.GUI
          // This flag starts true when the list is already at TimelineMaxNum, and it is cleared
          // only if the new range fully covers an existing timeline that would then be removed and
          // free a slot.
-         bool isEmpty = _current.Timelines.Count() >= Settings.Default.TimelineMaxNum;
+         bool isFull = _current.Timelines.Count() >= Settings.Default.TimelineMaxNum;
          for (int i = 0; i < _current.Timelines.Count; i++)
          {
             // A range strictly inside an existing timeline splits it and adds two entries (the new
@@ -702,13 +702,13 @@ namespace media_transporter2.GUI
             if (StartTime.ToSerialTime() <= _current.Timelines[i].StartTime.ToSerialTime() &&
                EndTime.ToSerialTime() >= _current.Timelines[i].EndTime.ToSerialTime())
             {
-               isEmpty = false;
+               isFull = false;
             }
 
             // Any overlap, whether the start falls inside, the end falls inside or the range
             // covers, asks for overwrite once, and the first answer decides the result for the
             // whole list.
-            if (!isEmpty
+            if (!isFull
                   && ((StartTime.ToSerialTime() >= _current.Timelines[i].StartTime.ToSerialTime() &&
                         StartTime.ToSerialTime() < _current.Timelines[i].EndTime.ToSerialTime()) ||
                      (EndTime.ToSerialTime() > _current.Timelines[i].StartTime.ToSerialTime() &&
@@ -729,7 +729,7 @@ namespace media_transporter2.GUI
 
          // Reached only with no overlap prompt shown, meaning the list is full and nothing would
          // be freed.
-         if (isEmpty)
+         if (isFull)
          {
             MessageBox.Show(string.Format(Resources.Timetable_Timeline_Limit_Format, Settings.Default.TimelineMaxNum), Resources.MsgBox_Title_Confirm, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             return false;
