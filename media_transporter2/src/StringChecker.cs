@@ -46,7 +46,7 @@ namespace media_transporter2
 
             try
             {
-                bitmap = new Bitmap((int)size.Width, (int)size.Height);
+                bitmap = new Bitmap(size.Width, size.Height);
                 graphics = Graphics.FromImage(bitmap);
 
                 if (graphics != null)

@@ -482,7 +482,7 @@ namespace media_transporter2.DataStructure
 
 					byte[] fileHeader = Encoding.ASCII.GetBytes(headStr);
 
-					projectFileStream.Write(fileHeader, 0, (int)(PROJECT_FILE_HEADER_LENGTH + PROJECT_FILE_VERSION_LENGTH));
+					projectFileStream.Write(fileHeader, 0, PROJECT_FILE_HEADER_LENGTH + PROJECT_FILE_VERSION_LENGTH);
 					projectFileStream.WriteByte(EOF_CODE);
 
 					// leaveOpen is true so the file stream survives for the next save. Disposing

@@ -70,7 +70,7 @@ namespace media_transporter2.DataStructure
             // Names are compared exactly and case-sensitively; the first match wins, and -1 means
             // no timetable has that name.
             Timetable target = Timetables.Where((ttl) => ttl.Name == name).FirstOrDefault();
-            return ((target == null) ? -1 : ((Timetable)target).Id);
+            return ((target == null) ? -1 : target.Id);
         }
 
         /// <summary>

@@ -230,7 +230,7 @@ namespace media_transporter2.GUI
             // "01:02:05". Hours are not wrapped at 24, and the "00" format keeps at least two
             // digits, so 100 hours prints as "100".
             decimal Hour = Math.Floor((decimal)dur / 3600);
-            decimal Minute = Math.Floor(((decimal)(dur - Hour * 3600) / 60));
+            decimal Minute = Math.Floor((dur - Hour * 3600) / 60);
             int Second = dur - (int)Hour * 3600 - (int)Minute * 60;
 
             // A zero duration shows as an empty cell rather than "00:00:00".

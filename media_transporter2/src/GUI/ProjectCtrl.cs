@@ -389,7 +389,7 @@ namespace media_transporter2.GUI
             // Walks backwards so the newest entry appears at the top.
             for (int i = history.Count - 1; i >= 0; --i)
             {
-                string hs = (string)history[i];
+                string hs = history[i];
                 // プロジェクトファイル名と作成元動画ファイル名をコントロールに登録
                 HistoryLabel label = new HistoryLabel(hs);
                 // マウスボタンを押したイベント
