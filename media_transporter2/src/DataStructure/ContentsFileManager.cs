@@ -601,12 +601,10 @@ namespace media_transporter2.DataStructure
 		/// <returns>エンコードが必要なコンテンツファイルの配列</returns>
 		public ContentsFile[] GetEncodeRequiredFiles()
 		{
-			ContentsFile[] ret = contentsFiles.
+			return contentsFiles.
 				Where(cf => cf.QueryReference() > 0 
 					&& (cf.IsEncodeRequired || LostFileCheck(cf))).
 				ToArray();
-
-			return ret;
 		}
 
 		private bool LostFileCheck(ContentsFile cf)

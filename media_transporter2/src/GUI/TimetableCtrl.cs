@@ -822,7 +822,6 @@ namespace media_transporter2.GUI
          sf.Alignment = StringAlignment.Center;
          sf.LineAlignment = StringAlignment.Center;
          PointF p = new PointF(x / 2, y / 2);
-         SizeF sz = g.MeasureString(str, f, p, sf);
          g.DrawString(str, f, Brushes.SlateGray, p, sf);
          f.Dispose();
          g.Dispose();
