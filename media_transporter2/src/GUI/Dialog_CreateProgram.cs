@@ -648,7 +648,7 @@ namespace media_transporter2.GUI
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
             // Layers must have at least five entries. Only the first four get a color name, so the
             // fifth layer is never listed.
-            for (int i = 0; i < 5; ++i)
+            for (int i = 0; i < ScreenLayout.NumberOfLayers; ++i)
             {
                 if (layout.Layers[i].Enabled)
                 {
