@@ -171,7 +171,7 @@ namespace media_transporter2.DataStructure
         }
 
         /// <summary>
-        /// i-16アプリ側の処理内部エラーのログ用文言を取得する (#9490対応)
+        /// i-16アプリ側の処理内部エラーのログ用文言を取得する
         /// </summary>
         /// <param name="code"></param>
         /// <returns></returns>
