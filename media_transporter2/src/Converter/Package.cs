@@ -77,9 +77,9 @@ namespace media_transporter2.Converter
 		{
 
 			try{
-				PackageInfoFile csvFile = new PackageInfoFile(proj, pkg);
+				PackageInfoFile infoFile = new PackageInfoFile(proj, pkg);
 				string Filename = Path.Combine(path, "package.txt");
-				csvFile.Write(Filename);
+				infoFile.Write(Filename);
 				return true;
 			}catch{
 				

@@ -808,20 +808,20 @@ namespace media_transporter2.GUI
       /// 与えられた文字列をBitmapに描画する。
       /// </summary>
       /// <param name="str">Bitmapの中央に描きたい文字列</param>
-      /// <param name="x">Bitmapのx軸</param>
-      /// <param name="y">Bitmapのy軸</param>
+      /// <param name="width">Bitmapのx軸</param>
+      /// <param name="height">Bitmapのy軸</param>
       /// <returns>寸法合わせたBitmap</returns>
-      private Bitmap DrawString2Center(string str, int x, int y)
+      private Bitmap DrawString2Center(string str, int width, int height)
       {
          // The caller receives the bitmap, which here is handed to the layout picture box.
-         Bitmap map = new Bitmap(x, y);
+         Bitmap map = new Bitmap(width, height);
          Graphics g = Graphics.FromImage(map);
          g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
          Font f = new Font(Font.SystemFontName, (float)14);
          StringFormat sf = new StringFormat();
          sf.Alignment = StringAlignment.Center;
          sf.LineAlignment = StringAlignment.Center;
-         PointF p = new PointF(x / 2, y / 2);
+         PointF p = new PointF(width / 2, height / 2);
          g.DrawString(str, f, Brushes.SlateGray, p, sf);
          f.Dispose();
          g.Dispose();
