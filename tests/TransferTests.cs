@@ -32,12 +32,15 @@ namespace Tests
             return TestProject.AddDevice(project, Mac, package);
         }
 
-        void Transfer(StbNodeInfo node)
+        /// <summary>Starts a transfer to the nodes, of which one is queued, and returns the counts it ends with.</summary>
+        SessionEndEventArgs Transfer(params StbNodeInfo[] nodes)
         {
+            SessionEndEventArgs result = null;
             var ended = new ManualResetEvent(false);
-            project.TransferMgr.AllSessionEnd += (sender, e) => ended.Set();
-            Assert.Equal(1, project.TransferMgr.StartTransfer(new[] { node }));
+            project.TransferMgr.AllSessionEnd += (sender, e) => { result = e; ended.Set(); };
+            Assert.Equal(1, project.TransferMgr.StartTransfer(nodes));
             Assert.True(ended.WaitOne(30000), "the transfer did not end");
+            return result;
         }
 
         [Fact]
@@ -77,13 +80,9 @@ namespace Tests
             StbNodeInfo node = PrepareTransfer("64M");
             TestProject.MakePlayer("127.0.0.3", "00:11:22:33:44:03", "MultiLayer=1");
             StbNodeInfo multiLayer = TestProject.AddDevice(project, "00:11:22:33:44:03", package);
-            SessionEndEventArgs result = null;
-            var ended = new ManualResetEvent(false);
-            project.TransferMgr.AllSessionEnd += (sender, e) => { result = e; ended.Set(); };
 
-            Assert.Equal(1, project.TransferMgr.StartTransfer(new[] { node, multiLayer }));
+            SessionEndEventArgs result = Transfer(node, multiLayer);
 
-            Assert.True(ended.WaitOne(30000), "the transfer did not end");
             Assert.Equal(StbNodeStatus.ErrUnsupportDevice, multiLayer.Status);
             Assert.Equal(StbNodeStatus.Complete, node.Status);
             Assert.Equal(1, result.NumSucceed);
