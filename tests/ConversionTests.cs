@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using media_transporter2.Converter.ConvertJob;
 using media_transporter2.DataStructure;
 using Xunit;
 
@@ -136,6 +137,30 @@ namespace Tests
                 // Linux keeps only the low byte of the encoder's result code, so this is Failed.
                 Assert.True(contents.IsErrorState);
                 Assert.False(File.Exists(Path.Combine(project.ProjectDirectory, contents.Filename)));
+            }
+        }
+
+        [Fact]
+        public void SlideShowStoppedWhileItsConverterRunsIsCanceled()
+        {
+            using (Project project = TestProject.Create())
+            {
+                string slides = Path.Combine(project.ProjectDirectory, "slides.pptx");
+                File.WriteAllText(slides, "slides");
+                var job = new PowerpointConvertJob(
+                    new SourceFile(1, slides, ContentsType.PowerPoint, 0), new ContentsFile { SourceFileId = 1, Width = 320, Height = 180 },
+                    1, project.Config, project.ProjectDirectory);
+                var ended = new TaskCompletionSource<ConvertCompleteEventArgs>();
+                job.CompleteEvent += (sender, e) => ended.TrySetResult(e);
+                // The user stops the job as it reports the slide show converter's step; the
+                // converter then ends with an error code (here: PowerPoint is not installed).
+                job.ProgressUpdateEvent += (sender, e) => job.EncodeStop();
+                Environment.SetEnvironmentVariable("LD_LIBRARY_PATH", Path.GetDirectoryName(typeof(Project).Assembly.Location));
+
+                job.EncodeStart();
+
+                Assert.True(ended.Task.Wait(TimeSpan.FromSeconds(60)), "the job did not end");
+                Assert.Equal(EncodeState.Canceled, ended.Task.Result.status);
             }
         }
 

@@ -93,6 +93,12 @@ namespace Tests
 
                 Assert.True(File.Exists(Path.Combine(contents, "0001.x5a")));
                 Assert.Equal(100, new FileInfo(Path.Combine(contents, project.ShortId + "-000001.x5c")).Length);
+
+                // A copy whose folder is gone by the time it runs ends as cancelled.
+                using (var dialog = new Dialog_Copy(project, Path.Combine(folder, "gone"), Directory.GetFiles(contents)))
+                {
+                    Assert.Equal(DialogResult.Cancel, dialog.ShowDialog());
+                }
             }
         }
 

@@ -72,14 +72,22 @@ namespace media_transporter2.Converter
 
         private void CopyStart(Object stateInfo)
         {
-            _copyMgr = new MultiFileCopy();
-            _copyMgr.PrefixForContentsFilename = _project.ShortId + "-";
-            // Both handlers are attached before StartCopy, so no event is missed.
-            _copyMgr.CopyFailedEvent += _copyMgr_CopyFailedEvent;
-            _copyMgr.SourceFiles = _fileList;
-            _copyMgr.DestinationPath = _directory;
-            _copyMgr.ProgressUpdate += copyProcess_ProgressUpdate;
-            _copyMgr.StartCopy();
+            try
+            {
+                _copyMgr = new MultiFileCopy();
+                _copyMgr.PrefixForContentsFilename = _project.ShortId + "-";
+                // Both handlers are attached before StartCopy, so no event is missed.
+                _copyMgr.CopyFailedEvent += _copyMgr_CopyFailedEvent;
+                _copyMgr.SourceFiles = _fileList;
+                _copyMgr.DestinationPath = _directory;
+                _copyMgr.ProgressUpdate += copyProcess_ProgressUpdate;
+                _copyMgr.StartCopy();
+            }
+            catch (Exception)
+            {
+                // A destination folder or source file that is gone by now fails the copy.
+                _copyMgr_CopyFailedEvent(this, EventArgs.Empty);
+            }
         }
 
         private void _copyMgr_CopyFailedEvent(object sender, EventArgs e)

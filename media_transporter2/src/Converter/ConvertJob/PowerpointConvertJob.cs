@@ -25,13 +25,13 @@ namespace media_transporter2.Converter.ConvertJob
         protected override void EncodeStart(object stateInfo)
         {
             // A nonzero exit code from the slide show converter stops the job as Failed with that
-            // code.
+            // code, or as Canceled with code 0 when the job was stopped.
             int pptConvertResult = PptConvert();
             if (pptConvertResult != 0)
             {
                 Process_Complete(
-                    EncodeState.Failed,
-                    (uint)pptConvertResult,
+                    _cancel ? EncodeState.Canceled : EncodeState.Failed,
+                    _cancel ? 0 : (uint)pptConvertResult,
                     _contentsFile);
                 return;
             }
